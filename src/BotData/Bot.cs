@@ -1,0 +1,368 @@
+using System;
+using System.Threading;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+using PABCSystem;
+
+using NNData;
+
+using SNNData;
+
+using BoardData;
+
+using NEAT_NNData;
+
+namespace BotData
+{
+    public sealed class Bot
+    {
+        public static List<Bot> bots = new List<Bot>(max_bots);
+        
+        public static int MaxTotalGames = 1;
+        public static int CompletedGames = 0;
+        public static Board[] CurrentBoards;
+        public static int[] LastGEs;
+        public static List<Bot> best_of_gen = new List<Bot>();
+        public static int CoresUsed = 1;
+        
+        public NN brain;
+        public int last_score;
+        public int FirstMoveHashCode;
+        
+        internal const int max_bots = 100;
+        internal const int max_move_search_lvl = 3;
+        
+        public Bot(ushort t)
+        {
+            bots.Add(this);
+            
+            switch (t)
+            {
+                case 1:
+                    brain = new SNN();
+                    break;
+                case 2:
+                    brain = new NEAT_NN();
+                    break;
+                default:
+                    throw new UnsupportedNNVesionException(t);
+            }
+        }
+        
+        public Bot(string fname)
+        {
+            bots.Add(this);
+            
+            var br = new BinaryReader(File.OpenRead(fname));
+            
+            brain = NN.Load(br.ReadUInt16(), br);
+            
+            br.BaseStream.Close();
+        }
+        
+        /// <summary>
+        /// Copy-mutation
+        /// </summary>
+        public Bot(Bot b1)
+        {
+            bots.Add(this);
+            brain = b1.brain.Mutate();
+        }
+        
+        /// <summary>
+        /// Child
+        /// </summary>
+        public Bot(Bot b1, Bot b2)
+        {
+            bots.Add(this);
+            brain = b1.brain.Mutate(b2.brain);
+        }
+        
+        public void Save(string fname)
+        {
+            var bw = new BinaryWriter(File.Create(fname));
+            brain.Save(bw);
+            bw.Flush();
+            bw.Close();
+        }
+        
+        public double AssignValue(Board b, Move m, bool white, int lvl = 1)
+        {
+            try
+            {
+                m.UseOn(b, true);
+            }
+            catch (MateGE mge)
+            {
+                return (mge.white_win == white) ? double.PositiveInfinity : double.NegativeInfinity;
+            }
+            catch (DrawGE dge)
+            {
+                return Double.NaN;
+            }
+            
+            // At the leaf depth the network scores the position from the bot's own side.
+            if (lvl == max_move_search_lvl) return brain.Calc(b, white);//Листик дерева..
+            
+            else if (lvl % 2 == 1)
+            {
+                double max = double.NegativeInfinity;
+                
+                foreach (Move m1 in b.GetAllMoves())
+                {
+                    double c = AssignValue(b.Copy(), m1, white, lvl + 1);
+                    
+                    // A forced win cuts the search short, because no other reply can beat it.
+                    if (double.IsPositiveInfinity(c)) return double.PositiveInfinity;
+                    if (c > max) max = c;
+                }
+                
+                return max;
+            }
+            else
+            {
+                double min = double.PositiveInfinity;
+                
+                foreach (Move m1 in b.GetAllMoves())
+                {
+                    double c = AssignValue(b.Copy(), m1, white, lvl + 1);
+                    
+                    // A reply that loses by force decides this branch for the opponent.
+                    if (double.IsNegativeInfinity(c)) return double.NegativeInfinity;
+                    if (c < min) min = c;
+                }
+                
+                return min;
+            }
+        }
+        
+        public Move DecideMove(Board b, bool white)
+        {
+            double Max = double.NegativeInfinity;
+
+            Move m;
+            
+            // This assumes at least one legal move. An empty move list leaves Current null.
+            var et = b.GetAllMoves().GetEnumerator();
+            et.MoveNext();
+            m = et.Current;
+            Max = AssignValue(b.Copy(), m, white);
+            if (double.IsPositiveInfinity(Max)) return m;
+            
+            while (et.MoveNext())
+            {
+                Move m1 = et.Current;
+                double n = AssignValue(b.Copy(), m1, white);
+                
+                if (double.IsPositiveInfinity(n)) return m1;
+                if (n > Max)
+                {
+                    m = m1;
+                    Max = n;
+                }
+            }
+
+            return m;
+        }
+        
+        public static int PlayOneGame(Bot b1, Bot b2, int game_id)
+        {
+            Board b = Board.GetStartBoard();
+            Move lm2 = null, lm1 = null, m1 = null, m2 = null;
+            bool loop = true;
+            CurrentBoards[game_id] = b;
+            try
+            {
+                Move m = b1.DecideMove(b, true);
+                // Bots are later grouped by their opening move, so near-identical players do not
+                // fill the survivor list.
+                b1.FirstMoveHashCode = m.GetHashCode();
+                m.UseOn(b, true);
+                b2.DecideMove(b, false).UseOn(b, true);
+                
+                for (int i = 1; i <= 248; i++)
+                {
+                    m = b1.DecideMove(b, true);
+                    m.UseOn(b, true);
+                    lm2 = m2;
+                    lm1 = m1;
+                    m1 = m;
+                    
+                    m2 = b2.DecideMove(b, false);
+                    m2.UseOn(b, true);
+                    // If both sides repeat the moves made two plies earlier, the game is scored as
+                    // a draw.
+                    if (m.IsSameSM(lm2) && loop && m2.IsSameSM(lm1)) return 0;
+                }
+            }
+            catch (MateGE mge)
+            {
+                // The score is +1 for a white win and -1 for a black win, always from b1's view,
+                // since b1 plays white.
+                return mge.white_win ? 1 : -1;
+            }
+            catch (DrawGE dge)
+            {
+                return 0;
+            }
+            
+            return 0;
+        }
+        
+        public static void Tournament()
+        {
+            CompletedGames = 0;
+            // Each bot plays twice as white and twice as black, so the games total 2 × bots.Count
+            // pairings.
+            MaxTotalGames = bots.Count * 2;
+            
+            LastGEs = PABCSystem.PABCSystem.ArrFill(CoresUsed, -2);
+            CurrentBoards = PABCSystem.PABCSystem.ArrFill(CoresUsed, Board.GetStartBoard());
+            
+            var tpab = new Dictionary<Bot, byte>();
+            var tpaw = new Dictionary<Bot, byte>();
+            foreach (Bot b in bots)
+            {
+                b.last_score = 0;
+                tpaw.Add(b, 2);
+                tpab.Add(b, 2);
+            }
+            Func<Bot, Bot, int, int> gproc = PlayOneGame;
+            
+            Action<int> multi_game_proc = (int tid) =>
+            {
+                while (true)
+                {
+                    Bot b1, b2;
+                    // Only tpaw is locked, and it also guards tpab. Both start with equal counts,
+                    // so they run out together.
+                    lock (tpaw)
+                    {
+                        if (tpaw.Count == 0) break;
+                        
+                        b1 = tpaw.ElementAt(PABCSystem.PABCSystem.Random(tpaw.Count)).Key;
+                        b2 = tpab.ElementAt(PABCSystem.PABCSystem.Random(tpab.Count)).Key;
+                        
+                        tpaw[b1]--;
+                        if (tpaw[b1] == 0) tpaw.Remove(b1);
+                        
+                        tpab[b2]--;
+                        if (tpab[b2] == 0) tpab.Remove(b2);
+                    }
+                    
+                    int ge = gproc(b1, b2, tid);
+                    
+                    LastGEs[tid] = ge;
+                    
+                    b1.last_score += ge;
+                    
+                    b2.last_score -= ge;
+                    
+                    CompletedGames++;
+                }
+            };
+            
+            var extra_threads = new List<Thread>(CoresUsed);
+            for (int i = 0; i < CoresUsed; i++)
+            {
+                int nid = i;
+                Thread thr = null;
+                thr = new Thread(() =>
+                {
+                    try
+                    {
+                        multi_game_proc(nid);
+                        // A thread removes itself only when it finishes normally. After an
+                        // exception it stays in the list.
+                        lock (extra_threads) extra_threads.Remove(thr);
+                    }
+                    catch (Exception e)
+                    {
+                        BoardData.BoardData.SaveError(e);
+                    }
+                });
+                lock (extra_threads) extra_threads.Add(thr);
+                thr.Start();
+            }
+            while (extra_threads.Count > 0) PABCSystem.PABCSystem.Sleep(100);
+            
+            Thread.Sleep(500);
+        }
+        
+        public static void Init(ushort nn_t)
+        {
+            for (int i = 1; i <= max_bots; i++) new Bot(nn_t);
+        }
+        
+        public static void InitFrom(string dir)
+        {
+            string file_name = "";
+            foreach (string b in Directory.EnumerateFiles(dir + "\\Bots"))
+            {
+                file_name = b;
+                new Bot(file_name);
+            }
+        }
+        
+        public static void LoadFrom(string dir)
+        {
+            string file_name = "";
+            foreach (string b in Directory.EnumerateFiles(dir + "\\Best Bots"))
+            {
+                file_name = b;
+                new Bot(file_name);
+            }
+        }
+        
+        public static void NextGen()
+        {
+            Tournament();
+            
+            best_of_gen.Clear();
+            var bestry_list = new List<Bot>(max_bots);
+            int ythwtrwt = int.MinValue;
+            // Bots that share the same first move form one group, and only each group's top
+            // scorers go on.
+            foreach (System.Linq.IGrouping<int, Bot> q in bots.ToLookup(x => x.FirstMoveHashCode))
+            {
+                var s = q.First().last_score;
+                foreach (Bot b in q) if (b.last_score > s) s = b.last_score;
+                
+                int ts = 0;
+                bool new_best = false;
+                if (s > ythwtrwt)
+                {
+                    best_of_gen.Clear();
+                    ythwtrwt = s;
+                    new_best = true;
+                }
+                else if(s == ythwtrwt)
+                    new_best = true;
+                foreach (Bot b in q)
+                    if (b.last_score == s)
+                    {
+                        ts++;
+                        // Fewer survivors are kept per group when more cores are in use: up to 2,
+                        // otherwise 4. Each survivor also adds one mutated copy.
+                        if (ts < (CoresUsed>3 ? 3 : 5))
+                        {
+                            bestry_list.Add(b);
+                            bestry_list.Add(new Bot(b));
+                        }
+                        // best_of_gen ends up holding the top scorers of every group tied for the
+                        // highest score.
+                        if (new_best) best_of_gen.Add(b);
+                    }
+            }
+            
+            bots = bestry_list;
+            
+            int to_add = max_bots - bots.Count;
+            // The rest of the population is filled with children of random survivor pairs. A pair
+            // can use the same bot twice.
+            for (int i = 1; i <= to_add; i++) new Bot(bots[PABCSystem.PABCSystem.Random(bots.Count)], bots[PABCSystem.PABCSystem.Random(bots.Count)]);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace BotData
+{
+	[BotDataAttribute]
+	public class BotData
+	{
+	}
+
+	public class BotDataAttribute : System.Attribute
+	{
+	}
+}

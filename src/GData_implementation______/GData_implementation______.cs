@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using PABCSystem_implementation______;
+using static PABCSystem.PABCSystem;
+using static BoardData_implementation______.BoardData_implementation______;
+using System.Runtime.InteropServices;
+using BoardData;
+using GData;
+using static GData.GData;
+
+namespace GData_implementation______
+{
+	[GDataImplementationAttribute]
+	public class GData_implementation______
+	{
+		public static bool
+			last_tick_hpressed = false,
+			last_tick_vpressed = false;
+
+		/// <summary>
+		/// A null entry, meaning the square is not highlighted, maps to DarkRed, the marker
+		/// DrawBoard replaces with the board colour. Kind 1 is green on an empty square and red on
+		/// an occupied one.
+		/// </summary>
+		public static ConsoleColor GetColorFromCTId(Board b, Tuple<int, int, byte> CTId) =>
+			CTId == null ? ConsoleColor.DarkRed : 
+			CTId.Item3 switch
+			{
+				1 => b.Cells[CTId.Item1, CTId.Item2] == -1 ? ConsoleColor.Green : ConsoleColor.Red,
+				2 => ConsoleColor.Red,
+				3 => ConsoleColor.Magenta,
+				4 => ConsoleColor.Magenta,
+				_ => ConsoleColor.Black,
+			};
+		public static IEnumerable<Tuple<int, int, byte>> GetColoredTiles(Move a) { var b = a; return 
+             b.GetAllColoredTiles(); }
+		public static void CurrsorControl()
+		{
+			while(1 == 1)
+			{
+				// Movement on an axis happens only when no key on that axis was held on the
+				// previous pass, so holding a key moves the cursor one step.
+				if(!last_tick_hpressed)
+				{
+					// Key codes 37/65 are Left and A, 39/68 Right and D, 38/87 Up and W, 40/83
+					// Down and S.
+					if(GetKeyState((byte)37) >> 7 == 1 || GetKeyState((byte)65) >> 7 == 1)
+						CursorX--;
+					if(GetKeyState((byte)39) >> 7 == 1 || GetKeyState((byte)68) >> 7 == 1)
+						CursorX++;
+					if(CursorX < cmix)
+						CursorX = cmix;
+					if(CursorX > cmax)
+						CursorX = cmax;
+				}
+				if(!last_tick_vpressed)
+				{
+					if(GetKeyState((byte)38) >> 7 == 1 || GetKeyState((byte)87) >> 7 == 1)
+						CursorY--;
+					if(GetKeyState((byte)40) >> 7 == 1 || GetKeyState((byte)83) >> 7 == 1)
+						CursorY++;
+					if(CursorY < CursorMinY)
+						CursorY = CursorMinY;
+					if(CursorY > cmay)
+						CursorY = cmay;
+				}	
+				// Sampled after the move so the next pass ignores a key still held down.
+				last_tick_hpressed = GetKeyState((byte)37) >> 7 == 1 ||
+				GetKeyState((byte)39) >> 7 == 1 ||
+				GetKeyState((byte)65) >> 7 == 1 ||
+				GetKeyState((byte)68) >> 7 == 1;
+				last_tick_vpressed = GetKeyState((byte)38) >> 7 == 1 ||
+				GetKeyState((byte)40) >> 7 == 1 ||
+				GetKeyState((byte)87) >> 7 == 1 ||
+				GetKeyState((byte)83) >> 7 == 1;
+				// Polls about every 5 ms; a press shorter than that can be missed.
+				Sleep(5);
+			}
+		}
+	}
+
+	public class GDataImplementationAttribute : System.Attribute
+	{
+	}
+}

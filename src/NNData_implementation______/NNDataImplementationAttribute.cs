@@ -1,0 +1,8 @@
+using System;
+
+namespace NNData_implementation______
+{
+	public class NNDataImplementationAttribute : System.Attribute
+	{
+	}
+}

@@ -1,0 +1,35 @@
+namespace PABCSystem
+{
+  /// <summary>
+  /// Console input and output routines for the runtime, with one read overload for each supported
+  /// value type.
+  /// </summary>
+  public interface IOSystem
+  {
+  	/// <summary>
+  	/// Returns the next character without consuming it.
+  	/// </summary>
+  	int peek();
+  	char read_symbol();
+
+  	void read(ref int x);
+  	void read(ref double x);
+  	void read(ref char x);
+  	void read(ref string x);
+  	void read(ref byte x);
+  	void read(ref sbyte x);
+  	void read(ref short x);
+  	void read(ref ushort x);
+  	void read(ref uint x);
+  	void read(ref long x);
+  	void read(ref ulong x);
+  	void read(ref float x);
+  	void read(ref bool x);
+
+    void readln();
+
+    void write(object obj);
+    unsafe void write(void* p);
+    void writeln();
+  }
+}
