@@ -463,19 +463,19 @@ namespace BoardData{
 
   	internal IEnumerable<Move> GetAllMovesForPawn(sbyte x, sbyte y)
     {
-      return new PawnMoveEnumerator(){ee=x, ef=y, eg=this};
+      return new PawnMoveEnumerator(){x=x, y=y, board=this};
 	}
   	internal IEnumerable<Move> GetAllMovesForRook(sbyte x, sbyte y)
     {
-      return new RookMoveEnumerator(){fa=x, fb=y, fc=this};
+      return new RookMoveEnumerator(){x=x, y=y, board=this};
 	}
   	internal IEnumerable<Move> GetAllMovesForKnight(sbyte x, sbyte y)
     {
-      return new KnightMoveEnumerator(){ft=x, fu=y, fv=this};
+      return new KnightMoveEnumerator(){x=x, y=y, board=this};
 	}
   	internal IEnumerable<Move> GetAllMovesForBishop(sbyte x, sbyte y)
     {
-      return new BishopMoveEnumerator(){go=x, gp=y, gq=this};
+      return new BishopMoveEnumerator(){x=x, y=y, board=this};
 	}
   	internal IEnumerable<Move> GetAllMovesForQueen(sbyte x, sbyte y)
     {
@@ -485,7 +485,7 @@ namespace BoardData{
 	}
   	internal IEnumerable<Move> GetAllMovesForKing(sbyte x, sbyte y)
     {
-      return new KingMoves(){hj=x, hk=y, hl=this};
+      return new KingMoves(){x=x, y=y, board=this};
 	}
 
   	internal IEnumerable<Move> GetAllMoves(sbyte x, sbyte y)
@@ -506,7 +506,7 @@ namespace BoardData{
 
   	internal IEnumerable<Move> GetAllMoves()
     {
-      return new AllMoves(){hx=this};
+      return new AllMoves(){board=this};
 	}
 
 
@@ -531,6 +531,30 @@ namespace BoardData{
   }
   //Конецц - Класы - Доска - Класс доски
   //Конецц - Класы
+
+  [BoardDataAttribute]
+  public class BoardData
+  {
+	/// <summary>
+	/// Appends the items' text and a line end to the file.
+	/// </summary>
+	public static void WTF(string fileName, params object[] obj)
+	{
+	  File.AppendAllText(fileName, string.Concat(obj) + Environment.NewLine);
+	}
+
+	/// <summary>
+	/// Logs the items to Errors.txt on a thread of its own, so the caller goes on at once.
+	/// </summary>
+	public static void SaveError(params object[] obj)
+	{
+	  new Thread(new ErrorLogger(obj).WriteErrorLog).Start();
+	}
+  }
+
+  public class BoardDataAttribute : System.Attribute
+  {
+  }
 }
 
 

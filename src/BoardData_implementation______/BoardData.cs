@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace BoardData_implementation______
 {
@@ -12,7 +13,7 @@ namespace BoardData_implementation______
 	{
 		public sbyte x;
 		public sbyte y;
-		public BoardData board;
+		public BoardData.Board board;
 
 		private int state;
 		private BoardData.Move current;
@@ -53,7 +54,7 @@ namespace BoardData_implementation______
 			}
 			// Empty squares hold -1; otherwise the target may be taken only if it holds the
 			// opposite colour, so a black king may land only on white pieces.
-			return this.board.cls[toX, toY] == -1 || black == this.board.IsWhite((sbyte) toX, (sbyte) toY);
+			return this.board.Cells[toX, toY] == -1 || black == this.board.IsWhite((sbyte) toX, (sbyte) toY);
 		}
 
 		private IEnumerable<BoardData.Move> Generate()
@@ -103,9 +104,9 @@ namespace BoardData_implementation______
 					// Queen side needs columns 1 to 3 empty, but only the king's path 4, 3, 2 must
 					// be unattacked; column 1 is passed only by the rook.
 					if (this.board.blro
-						&& this.board.cls[1, 0] == -1
-						&& this.board.cls[2, 0] == -1
-						&& this.board.cls[3, 0] == -1
+						&& this.board.Cells[1, 0] == -1
+						&& this.board.Cells[2, 0] == -1
+						&& this.board.Cells[3, 0] == -1
 						&& !this.board.UnderAttack(2, 0, true)
 						&& !this.board.UnderAttack(3, 0, true)
 						&& !this.board.UnderAttack(4, 0, true))
@@ -115,8 +116,8 @@ namespace BoardData_implementation______
 					// King side checks columns 5 and 6 both empty and unattacked, plus the king's
 					// own square 4, so castling out of check is excluded.
 					if (this.board.brro
-						&& this.board.cls[6, 0] == -1
-						&& this.board.cls[5, 0] == -1
+						&& this.board.Cells[6, 0] == -1
+						&& this.board.Cells[5, 0] == -1
 						&& !this.board.UnderAttack(6, 0, true)
 						&& !this.board.UnderAttack(5, 0, true)
 						&& !this.board.UnderAttack(4, 0, true))
@@ -130,9 +131,9 @@ namespace BoardData_implementation______
 				if (this.board.wko)
 				{
 					if (this.board.wlro
-						&& this.board.cls[1, 7] == -1
-						&& this.board.cls[2, 7] == -1
-						&& this.board.cls[3, 7] == -1
+						&& this.board.Cells[1, 7] == -1
+						&& this.board.Cells[2, 7] == -1
+						&& this.board.Cells[3, 7] == -1
 						&& !this.board.UnderAttack(2, 7, false)
 						&& !this.board.UnderAttack(3, 7, false)
 						&& !this.board.UnderAttack(4, 7, false))
@@ -140,8 +141,8 @@ namespace BoardData_implementation______
 						yield return new Castling(true, true);
 					}
 					if (this.board.wrro
-						&& this.board.cls[6, 7] == -1
-						&& this.board.cls[5, 7] == -1
+						&& this.board.Cells[6, 7] == -1
+						&& this.board.Cells[5, 7] == -1
 						&& !this.board.UnderAttack(6, 7, false)
 						&& !this.board.UnderAttack(5, 7, false)
 						&& !this.board.UnderAttack(4, 7, false))
@@ -195,7 +196,7 @@ namespace BoardData_implementation______
 
 	public class AllMoves : IEnumerable<BoardData.Move>, IEnumerable, IEnumerator<BoardData.Move>, IDisposable, IEnumerator
 	{
-		public BoardData board;
+		public BoardData.Board board;
 
 		private int state;
 		private BoardData.Move current;
@@ -231,7 +232,7 @@ namespace BoardData_implementation______
 				for (int row = 0; row <= 7; row++)
 				{
 					// Skip empty squares and pieces of the side not to move.
-					if (this.board.cls[column, row] == -1 || this.board.IsWhite((sbyte) column, (sbyte) row) != this.board.white_move)
+					if (this.board.Cells[column, row] == -1 || this.board.IsWhite((sbyte) column, (sbyte) row) != this.board.white_move)
 					{
 						continue;
 					}
@@ -239,7 +240,7 @@ namespace BoardData_implementation______
 					{
 						// Each candidate is played on a copy so the real board is untouched; moves
 						// after which the mover's king is attacked are dropped.
-						BoardData copy = this.board.Copy();
+						BoardData.Board copy = this.board.Copy();
 						move.UseOn(copy, false);
 						bool kingAttacked = this.board.white_move ? copy.WKingUnderAttack() : copy.BKingUnderAttack();
 						if (!kingAttacked)
@@ -285,6 +286,129 @@ namespace BoardData_implementation______
 
 		public void Dispose()
 		{
+		}
+	}
+
+	/// <summary>
+	/// Lazy moves of the piece on board at (x, y), before the check test (AllMoves and OnlyAllowed
+	/// drop those that leave the mover's king attacked); each enumeration starts over on the board
+	/// as it is then.
+	/// </summary>
+	public abstract class PieceMoves : IEnumerable<BoardData.Move>
+	{
+		public sbyte x;
+		public sbyte y;
+		public BoardData.Board board;
+
+		protected abstract IEnumerable<BoardData.Move> Generate();
+
+		public IEnumerator<BoardData.Move> GetEnumerator()
+		{
+			return this.Generate().GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return this.GetEnumerator();
+		}
+
+		/// <summary>
+		/// The target is on the board and empty or held by the opponent of the piece at (x, y).
+		/// </summary>
+		protected bool CanMoveTo(int toX, int toY)
+		{
+			return toX >= 0 && toX <= 7 && toY >= 0 && toY <= 7
+				&& (this.board.Cells[toX, toY] == -1 || this.board.IsWhite((sbyte) toX, (sbyte) toY) != this.board.IsWhite(this.x, this.y));
+		}
+
+		/// <summary>
+		/// Slides from (x, y) by (dx, dy) to the edge: each empty square, then the first opponent
+		/// piece; the first occupied square stops it.
+		/// </summary>
+		protected IEnumerable<BoardData.Move> Slide(int dx, int dy)
+		{
+			for (int toX = this.x + dx, toY = this.y + dy; this.CanMoveTo(toX, toY); toX += dx, toY += dy)
+			{
+				yield return new SimpleMove(this.x, this.y, (sbyte) toX, (sbyte) toY);
+				if (this.board.Cells[toX, toY] != -1)
+				{
+					break;
+				}
+			}
+		}
+	}
+
+	public class RookMoveEnumerator : PieceMoves
+	{
+		protected override IEnumerable<BoardData.Move> Generate()
+		{
+			return this.Slide(-1, 0).Concat(this.Slide(1, 0)).Concat(this.Slide(0, -1)).Concat(this.Slide(0, 1));
+		}
+	}
+
+	public class BishopMoveEnumerator : PieceMoves
+	{
+		protected override IEnumerable<BoardData.Move> Generate()
+		{
+			return this.Slide(1, 1).Concat(this.Slide(1, -1)).Concat(this.Slide(-1, -1)).Concat(this.Slide(-1, 1));
+		}
+	}
+
+	public class KnightMoveEnumerator : PieceMoves
+	{
+		private static readonly int[,] jumps = { { 1, 2 }, { 1, -2 }, { -1, -2 }, { -1, 2 }, { 2, 1 }, { 2, -1 }, { -2, -1 }, { -2, 1 } };
+
+		protected override IEnumerable<BoardData.Move> Generate()
+		{
+			for (int i = 0; i < 8; i++)
+			{
+				if (this.CanMoveTo(this.x + jumps[i, 0], this.y + jumps[i, 1]))
+				{
+					yield return new SimpleMove(this.x, this.y, (sbyte) (this.x + jumps[i, 0]), (sbyte) (this.y + jumps[i, 1]));
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// White pawns move toward row 0 and start on row 6, black pawns toward row 7 from row 1.
+	/// </summary>
+	public class PawnMoveEnumerator : PieceMoves
+	{
+		protected override IEnumerable<BoardData.Move> Generate()
+		{
+			bool white = this.board.IsWhite(this.x, this.y);
+			int dir = white ? -1 : 1;
+			int ahead = this.y + dir;
+
+			// A pawn on its last row has only its promotions: rook, knight, bishop, queen.
+			if (ahead < 0 || ahead > 7)
+			{
+				foreach (sbyte piece in new sbyte[] { 4, 3, 2, 1 })
+				{
+					yield return new Promotion(this.x, this.y, (sbyte) (white ? piece : piece + 6));
+				}
+				yield break;
+			}
+			if (this.board.Cells[this.x, ahead] == -1)
+			{
+				yield return new SimpleMove(this.x, this.y, this.x, (sbyte) ahead);
+				if (this.y == (white ? 6 : 1) && this.board.Cells[this.x, ahead + dir] == -1)
+				{
+					yield return new SimpleMove(this.x, this.y, this.x, (sbyte) (ahead + dir));
+				}
+			}
+			for (int toX = this.x - 1; toX <= this.x + 1; toX += 2)
+			{
+				if (toX >= 0 && toX <= 7 && this.board.Cells[toX, ahead] != -1 && this.CanMoveTo(toX, ahead))
+				{
+					yield return new SimpleMove(this.x, this.y, (sbyte) toX, (sbyte) ahead);
+				}
+				if (this.y == (white ? 3 : 4) && this.board.EnPassantFile == toX)
+				{
+					yield return new EnPassant(this.x, this.y, (sbyte) toX, (sbyte) ahead);
+				}
+			}
 		}
 	}
 }

@@ -124,19 +124,19 @@ namespace BoardData_implementation______
       return left ? "0-0-0" : "0-0";
     }
     
-    public override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
+    internal override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
     {
       return left ?
         ( white ? WhiteLeftTiles : BlackLeftTiles ) :
         ( white ? WhiteRightTiles : BlackRightTiles );
     }
     
-    public override bool IsEndPos(int x, int y)
+    internal override bool IsEndPos(int x, int y)
     {
       return ( left ? x == 2 : x == 6 ) && ( white ? y == 7 : y == 0 );
     }
     
-    public override void Save(BinaryWriter bw)
+    internal override void Save(BinaryWriter bw)
     {
       // Special moves cannot be serialized; calling Save on one throws.
       throw new Exception();
@@ -183,7 +183,7 @@ namespace BoardData_implementation______
       return new string(result);
     }
     
-    public override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
+    internal override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
     {
       var result = new Tuple<int, int, byte>[2];
       result[0] = Tuple.Create((int)toX, (int)toY, (byte)1);
@@ -192,12 +192,12 @@ namespace BoardData_implementation______
       return result;
     }
     
-    public override bool IsEndPos(int x, int y)
+    internal override bool IsEndPos(int x, int y)
     {
       return (x == toX) && (y == toY);
     }
     
-    public override void Save(BinaryWriter bw)
+    internal override void Save(BinaryWriter bw)
     {
       throw new Exception();
     }
@@ -247,14 +247,14 @@ namespace BoardData_implementation______
       return new string(result);
     }
     
-    public override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
+    internal override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
     {
       var result = new Tuple<int, int, byte>[1];
       result[0] = Tuple.Create((int)x, (int)y, (byte)4);
       return result;
     }
     
-    public override bool IsEndPos(int x, int y)
+    internal override bool IsEndPos(int x, int y)
     {
       // Matches a selector cell just off the board (row -1 or 8) with rook, knight, bishop, queen
       // at files 2 to 5.
@@ -268,7 +268,7 @@ namespace BoardData_implementation______
       return false;
     }
     
-    public override void Save(BinaryWriter bw)
+    internal override void Save(BinaryWriter bw)
     {
       throw new Exception();
     }

@@ -170,7 +170,7 @@ namespace BotData
         public static int PlayOneGame(Bot b1, Bot b2, int game_id)
         {
             Board b = Board.GetStartBoard();
-            Move lm2 = null, lm1 = null, m1 = null, m2 = null;
+            Move lm2 = null, lm1 = null, m1 = null, m2 = null, pm1 = null, pm2 = null;
             bool loop = true;
             CurrentBoards[game_id] = b;
             try
@@ -186,15 +186,19 @@ namespace BotData
                 {
                     m = b1.DecideMove(b, true);
                     m.UseOn(b, true);
-                    lm2 = m2;
-                    lm1 = m1;
+                    // lm1 and lm2 take each side's move of two turns before, pm1 and pm2 the
+                    // one before.
+                    lm2 = pm2;
+                    pm2 = m2;
+                    lm1 = pm1;
+                    pm1 = m1;
                     m1 = m;
                     
                     m2 = b2.DecideMove(b, false);
                     m2.UseOn(b, true);
-                    // If both sides repeat the moves made two plies earlier, the game is scored as
-                    // a draw.
-                    if (m.IsSameSM(lm2) && loop && m2.IsSameSM(lm1)) return 0;
+                    // If each side repeats its own move of two turns before (A to B, B to A, then A
+                    // to B again), the game is scored as a draw.
+                    if (m.IsSameSM(lm1) && loop && m2.IsSameSM(lm2)) return 0;
                 }
             }
             catch (MateGE mge)
@@ -299,7 +303,7 @@ namespace BotData
         public static void InitFrom(string dir)
         {
             string file_name = "";
-            foreach (string b in Directory.EnumerateFiles(dir + "\\Bots"))
+            foreach (string b in Directory.EnumerateFiles(Path.Combine(dir, "Bots")))
             {
                 file_name = b;
                 new Bot(file_name);
@@ -309,7 +313,7 @@ namespace BotData
         public static void LoadFrom(string dir)
         {
             string file_name = "";
-            foreach (string b in Directory.EnumerateFiles(dir + "\\Best Bots"))
+            foreach (string b in Directory.EnumerateFiles(Path.Combine(dir, "Best Bots")))
             {
                 file_name = b;
                 new Bot(file_name);

@@ -10,6 +10,16 @@ namespace NEAT_NNData
     
     public double[] Biases;
     
+    /// <summary>
+    /// Gives a node of a new array its empty values; the callers then set its id, bias and weights.
+    /// </summary>
+    public void InitNode()
+    {
+      id = 0;
+      Bias = 0;
+      Biases = new double[0];
+    }
+    
     public override string ToString()
     {
       return $"NEAT_Node(id = {id}, c = {Bias}, cns.Length = {Biases.Length})";

@@ -213,8 +213,10 @@ namespace SNNData
     
     public override void Save(BinaryWriter bw)
     {
-      // Layout: format 1, then input weights by neuron, layer-3 weights by neuron, 64 output
-      // weights, 128 layer-2 biases, 64 layer-3 biases, all as doubles.
+      // Layout: type 1 (read by NN.Load to choose this class), format 1, then input weights by
+      // neuron, layer-3 weights by neuron, 64 output weights, 128 layer-2 biases, 64 layer-3
+      // biases, all as doubles.
+      bw.Write((ushort)1);
       bw.Write((ushort)1);
       
       for (var i = 0; i < Layer2Size; i++)
