@@ -134,13 +134,19 @@ public class RulesTests
     }
 
     [Fact]
-    public void PinnedPieceMovesAreDropped()
+    public void MovesThatLeaveTheKingAttackedAreDropped()
     {
         // White bishop E2 pinned to its king E1 by a black rook on E8.
         var b = Setup((4, 7, 0), (4, 6, 2), (4, 0, 10), (0, 0, 6));
         Assert.NotEmpty(b.GetAllMoves(4, 6));
         Assert.Empty(BoardData_implementation______.BoardData_implementation______.OnlyAllowed(b.GetAllMoves(4, 6), b.Copy()));
         Assert.All(b.GetAllMoves(), m => Assert.StartsWith("E1", m.ToString()));
+
+        // The king in check; the white rook's first move blocks it, and only that one: each trial
+        // starts from the board as it was.
+        b = Setup((4, 7, 0), (5, 3, 4), (4, 0, 10), (0, 0, 6));
+        var allowed = BoardData_implementation______.BoardData_implementation______.OnlyAllowed(b.GetAllMoves(5, 3), b.Copy());
+        Assert.Equal(new[] { "F5-E5" }, allowed.Select(m => m.ToString()));
     }
 
     [Fact]
