@@ -23,6 +23,11 @@ public static class Program
 	internal static string RecordName;
 	internal static int Generation;
 
+	/// <summary>
+	/// Fits every text Display shows beside the boards.
+	/// </summary>
+	static int Width => 30 + RecordName.Length;
+
 	public static void Main(string[] args)
 	{
 		try
@@ -157,18 +162,17 @@ public static class Program
 	{
 		while (Bot.CurrentBoards == null) Thread.Sleep(100);
 		Init();
-		int width = 30 + RecordName.Length;
 		while (true)
 		{
 			Board[] boards = Bot.CurrentBoards;
 			int[] results = Bot.LastGEs;
-			Display(width, 0, $"{100 * Bot.CompletedGames / Bot.MaxTotalGames}% of the games done");
-			Display(width, 1, "Record: " + RecordName);
-			Display(width, 2, "Generation: " + Generation);
+			Display(Width, 0, $"{100 * Bot.CompletedGames / Bot.MaxTotalGames}% of the games done");
+			Display(Width, 1, "Record: " + RecordName);
+			Display(Width, 2, "Generation: " + Generation);
 			for (int i = 0; i < boards.Length; i++)
 			{
 				DrawBoard(boards[i], 0, i * 10);
-				if (results[i] != -2) Display(width, i * 10 + 4, "Last game: " + Results[results[i] + 1]);
+				if (results[i] != -2) Display(Width, i * 10 + 4, "Last game: " + Results[results[i] + 1]);
 			}
 			Thread.Sleep(100);
 		}
@@ -187,25 +191,24 @@ public static class Program
 		Bot.LoadFrom(GenerationDir(Generation));
 		var opponents = Bot.bots.ToList();
 		Init();
-		int width = 30 + RecordName.Length;
 		for (int i = 0; ; i = (i + 1) % opponents.Count)
 		{
 			bool white;
 			string side;
 			do
 			{
-				Display(width, 5, "Your side (white or black):");
-				Display(width, 6, "");
+				Display(Width, 5, "Your side (white or black):");
+				Display(Width, 6, "");
 				Console.SetCursorPosition(10, 6);
 				side = ReadLine();
 			} while (side != "white" && side != "black");
 			white = side == "white";
-			Display(width, 5, "");
-			Display(width, 6, "");
+			Display(Width, 5, "");
+			Display(Width, 6, "");
 			enterHeld = true;
-			Display(width, 4, PlayGame(opponents[i], white, Board.GetStartBoard(), EnterPressed));
+			Display(Width, 4, PlayGame(opponents[i], white, Board.GetStartBoard(), EnterPressed));
 			while (!EnterPressed()) Thread.Sleep(10);
-			Display(width, 4, "");
+			Display(Width, 4, "");
 		}
 	}
 
@@ -228,7 +231,6 @@ public static class Program
 	/// </summary>
 	internal static string PlayGame(Bot bot, bool white, Board b, Func<bool> enter)
 	{
-		int width = 30 + RecordName.Length;
 		try
 		{
 			for (int tick = 0; ; tick++)
@@ -241,9 +243,9 @@ public static class Program
 				}
 				if (tick % 10 == 0)
 				{
-					Display(width, 0, "Record: " + RecordName);
-					Display(width, 1, "Generation: " + Generation);
-					Display(width, 2, "You play " + (white ? "white" : "black"));
+					Display(Width, 0, "Record: " + RecordName);
+					Display(Width, 1, "Generation: " + Generation);
+					Display(Width, 2, "You play " + (white ? "white" : "black"));
 					DrawPlayerBoard(b, white);
 				}
 				if (enter()) PlayerEnter(b, white);
