@@ -193,7 +193,6 @@ public static class Program
 		Init();
 		for (int i = 0; ; i = (i + 1) % opponents.Count)
 		{
-			bool white;
 			string side;
 			do
 			{
@@ -202,7 +201,7 @@ public static class Program
 				Console.SetCursorPosition(10, 6);
 				side = ReadLine();
 			} while (side != "white" && side != "black");
-			white = side == "white";
+			bool white = side == "white";
 			Display(Width, 5, "");
 			Display(Width, 6, "");
 			enterHeld = true;
