@@ -251,12 +251,7 @@ public static class Program
 				else Thread.Sleep(10);
 			}
 		}
-		catch (MateGE e)
-		{
-			DrawBoard(b, 0, 0);
-			return e.ToString();
-		}
-		catch (DrawGE e)
+		catch (Exception e) when (e is MateGE || e is DrawGE)
 		{
 			DrawBoard(b, 0, 0);
 			return e.ToString();

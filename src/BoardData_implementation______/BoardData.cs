@@ -400,7 +400,7 @@ namespace BoardData_implementation______
 			}
 			for (int toX = this.x - 1; toX <= this.x + 1; toX += 2)
 			{
-				if (toX >= 0 && toX <= 7 && this.board.Cells[toX, ahead] != -1 && this.CanMoveTo(toX, ahead))
+				if (this.CanMoveTo(toX, ahead) && this.board.Cells[toX, ahead] != -1)
 				{
 					yield return new SimpleMove(this.x, this.y, (sbyte) toX, (sbyte) ahead);
 				}
