@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using BoardData;
 using BotData;
 using NEAT_NNData;
@@ -10,15 +11,17 @@ using Xunit;
 
 public class BotTests
 {
-    /// <summary>A NEAT_NN bot whose only node has a zero bias and zero weights: it scores every position alike.</summary>
-    internal static Bot ZeroBot()
+    /// <summary>A NEAT_NN bot whose only node has the given bias and zero weights: it scores every position at that value.</summary>
+    internal static Bot ConstantBot(double value)
     {
         var bot = new Bot(2);
         var node = ((NEAT_NN)bot.brain).Nodes;
-        node[0].Bias = 0;
+        node[0].Bias = value;
         Array.Clear(node[0].Biases, 0, node[0].Biases.Length);
         return bot;
     }
+
+    internal static Bot ZeroBot() => ConstantBot(0);
 
     static string TempDir()
     {
@@ -78,5 +81,32 @@ public class BotTests
         Assert.Equal(0, Bot.PlayOneGame(ZeroBot(), ZeroBot(), 0));
         // It ends within a few seconds; played to its 249th turn it takes about 40 s.
         Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), clock.Elapsed.ToString());
+    }
+
+    [Fact]
+    public void BotAvoidsAMateAgainstItAndADrawWhileAhead()
+    {
+        // Every position the search reaches scores 1, above a draw's 0.
+        var bot = ConstantBot(1);
+        // White rook E4 shields its king G1 from the black rook E8: its first move, E4-D4, lets Re1
+        // mate.
+        var b = RulesTests.Setup((4, 4, 4), (6, 7, 0), (5, 6, 5), (6, 6, 5), (7, 6, 5), (4, 0, 10), (7, 0, 6));
+        Assert.Equal("E4-D4", b.GetAllMoves().First().ToString());
+        Assert.NotEqual("E4-D4", bot.DecideMove(b, true).ToString());
+        // Black king H8, white king F7: the white knight's first move, E8-F6, stalemates.
+        b = RulesTests.Setup((7, 0, 6), (5, 1, 0), (4, 0, 3));
+        Assert.Equal("E8-F6", b.GetAllMoves().First().ToString());
+        Assert.NotEqual("E8-F6", bot.DecideMove(b, true).ToString());
+    }
+
+    [Fact]
+    public void TournamentEndsWhenAGameThrows()
+    {
+        Bot.bots.Clear();
+        Bot.CoresUsed = 1;
+        // A bot without a network throws in its first move decision.
+        new Bot(2).brain = null;
+        new Bot(2).brain = null;
+        Assert.True(Task.Run(Bot.Tournament).Wait(TimeSpan.FromSeconds(20)));
     }
 }

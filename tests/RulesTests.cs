@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using BoardData;
 using BoardData_implementation______;
 using PABCSystem;
@@ -173,6 +174,25 @@ public class RulesTests
         var lines = File.ReadAllLines("Errors.txt");
         Assert.StartsWith("Started|", lines[0]);
         Assert.Contains("|System.InvalidOperationException: lost piece", lines[1]);
+    }
+
+    [Fact]
+    public void ErrorLogGivesUpOnAFileThatStaysLocked()
+    {
+        var dir = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        try
+        {
+            using (File.Open("Errors.txt", FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+            {
+                var log = Task.Run(() => Assert.ThrowsAny<IOException>(new ErrorLogger(new object[] { "lost piece" }).WriteErrorLog));
+                Assert.True(log.Wait(TimeSpan.FromSeconds(20)));
+            }
+        }
+        finally
+        {
+            Environment.CurrentDirectory = dir;
+        }
     }
 
     [Fact]

@@ -584,8 +584,8 @@ namespace BoardData_implementation______{
 		  BoardData.BoardData.WTF("Errors.txt", new object[]{"Started|", BoardData_implementation______.StartTime});
 		}
       bool h = true;
-      // Retries until the write succeeds and swallows every exception, so a write that keeps
-      // failing keeps this loop running.
+      int tries = 0;
+      // Tries the write up to ten times, a tenth of a second apart, then lets the last failure through.
       while(h)
       {
         try
@@ -593,9 +593,9 @@ namespace BoardData_implementation______{
         BoardData.BoardData.WTF("Errors.txt", PABCSystem_implementation______.PABCSystem_implementation______.jc<object>(new object[]{DateTime.Now, '|'}, obj));
         h = false;
         }
-        catch(Exception)
+        catch(Exception) when (++tries < 10)
         {
-        
+        Thread.Sleep(100);
         }
         
   	  }

@@ -55,7 +55,7 @@ namespace BotData
         {
             bots.Add(this);
             
-            var br = new BinaryReader(File.OpenRead(fname));
+            using var br = new BinaryReader(File.OpenRead(fname));
             
             brain = NN.Load(br.ReadUInt16(), br);
             
@@ -100,13 +100,13 @@ namespace BotData
             }
             catch (DrawGE dge)
             {
-                return Double.NaN;
+                return 0;
             }
             
             // At the leaf depth the network scores the position from the bot's own side.
             if (lvl == max_move_search_lvl) return brain.Calc(b, white);//Листик дерева..
             
-            else if (lvl % 2 == 1)
+            else if (lvl % 2 == 0)
             {
                 double max = double.NegativeInfinity;
                 
@@ -114,7 +114,7 @@ namespace BotData
                 {
                     double c = AssignValue(b.Copy(), m1, white, lvl + 1);
                     
-                    // A forced win cuts the search short, because no other reply can beat it.
+                    // A forced win cuts the search short, because no other move of the bot's can beat it.
                     if (double.IsPositiveInfinity(c)) return double.PositiveInfinity;
                     if (c > max) max = c;
                 }
@@ -129,7 +129,7 @@ namespace BotData
                 {
                     double c = AssignValue(b.Copy(), m1, white, lvl + 1);
                     
-                    // A reply that loses by force decides this branch for the opponent.
+                    // An opponent's reply that wins by force decides this branch for the opponent.
                     if (double.IsNegativeInfinity(c)) return double.NegativeInfinity;
                     if (c < min) min = c;
                 }
@@ -260,11 +260,11 @@ namespace BotData
                     
                     LastGEs[tid] = ge;
                     
-                    b1.last_score += ge;
+                    Interlocked.Add(ref b1.last_score, ge);
                     
-                    b2.last_score -= ge;
+                    Interlocked.Add(ref b2.last_score, -ge);
                     
-                    CompletedGames++;
+                    Interlocked.Increment(ref CompletedGames);
                 }
             };
             
@@ -278,13 +278,15 @@ namespace BotData
                     try
                     {
                         multi_game_proc(nid);
-                        // A thread removes itself only when it finishes normally. After an
-                        // exception it stays in the list.
-                        lock (extra_threads) extra_threads.Remove(thr);
                     }
                     catch (Exception e)
                     {
                         BoardData.BoardData.SaveError(e);
+                    }
+                    finally
+                    {
+                        // A thread leaves the list when it ends, after an exception as well.
+                        lock (extra_threads) extra_threads.Remove(thr);
                     }
                 });
                 lock (extra_threads) extra_threads.Add(thr);

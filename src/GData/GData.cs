@@ -29,8 +29,8 @@ namespace GData
 			TempBGColor			 = ConsoleColor.DarkRed;
 
 		/// <summary>
-		/// Cursor bounds are inclusive, 0 to 7 on both axes; the key thread clamps the cursor to
-		/// them after each move.
+		/// Cursor bounds are inclusive, 0 to 7 on both axes; the key thread keeps the cursor within
+		/// them as it moves it.
 		/// </summary>
 		public static int CursorX = 0, CursorY = 0, cmix = 0, cmax = 7, CursorMinY = 0, cmay = 7;
 		/// <summary>

@@ -45,9 +45,9 @@ namespace GData_implementation______
 					// Key codes 37/65 are Left and A, 39/68 Right and D, 38/87 Up and W, 40/83
 					// Down and S.
 					if(GetKeyState((byte)37) >> 7 == 1 || GetKeyState((byte)65) >> 7 == 1)
-						CursorX--;
+						CursorX = Math.Max(CursorX - 1, cmix);
 					if(GetKeyState((byte)39) >> 7 == 1 || GetKeyState((byte)68) >> 7 == 1)
-						CursorX++;
+						CursorX = Math.Min(CursorX + 1, cmax);
 					if(CursorX < cmix)
 						CursorX = cmix;
 					if(CursorX > cmax)
@@ -56,9 +56,9 @@ namespace GData_implementation______
 				if(!last_tick_vpressed)
 				{
 					if(GetKeyState((byte)38) >> 7 == 1 || GetKeyState((byte)87) >> 7 == 1)
-						CursorY--;
+						CursorY = Math.Max(CursorY - 1, CursorMinY);
 					if(GetKeyState((byte)40) >> 7 == 1 || GetKeyState((byte)83) >> 7 == 1)
-						CursorY++;
+						CursorY = Math.Min(CursorY + 1, cmay);
 					if(CursorY < CursorMinY)
 						CursorY = CursorMinY;
 					if(CursorY > cmay)
