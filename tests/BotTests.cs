@@ -23,7 +23,7 @@ public class BotTests
 
     internal static Bot ZeroBot() => ConstantBot(0);
 
-    static string TempDir()
+    internal static string TempDir()
     {
         var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(dir);

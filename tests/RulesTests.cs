@@ -180,7 +180,7 @@ public class RulesTests
     public void ErrorLogGivesUpOnAFileThatStaysLocked()
     {
         var dir = Environment.CurrentDirectory;
-        Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        Environment.CurrentDirectory = BotTests.TempDir();
         try
         {
             using (File.Open("Errors.txt", FileMode.Create, FileAccess.ReadWrite, FileShare.None))
