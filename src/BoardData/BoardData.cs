@@ -25,9 +25,7 @@ namespace BoardData{
 	{
 	}
 	public override string ToString() {
-	  string result = "";
-	  result = (white_win ? "Победили белые" : "Победили чёрные");
-	  return result;
+	  return white_win ? "Победили белые" : "Победили чёрные";
 	}
   }
   //Конецц - Класы - Исключения - Мат
@@ -39,9 +37,7 @@ namespace BoardData{
 	  
 	}
 	public override string ToString() {
-	  string result = "";
-	  result = "Ничья";
-	  return result;
+	  return "Ничья";
 	}
   }
   //Конецц - Класы - Исключения - Если произошла ничья
@@ -204,26 +200,22 @@ namespace BoardData{
 
   	internal bool UnderAttackByPawn(sbyte x, sbyte y, bool by_white)
   	{
-  	  var t = this;
   	  // A white pawn attacks from y+1, so nothing can attack row 7; a black pawn attacks from y-1,
   	  // so nothing can attack row 0.
   	  if (by_white && y == 7 || !by_white && y == 0)
   		return false;
   	  var yy = (sbyte)(by_white ? y + 1 : y - 1);
-  	  bool result = 
-  		x > 0 && Cells[x-1, yy] % 6 == 5 && by_white == t.IsWhite((sbyte)(x-1),yy) ||
-  		x < 7 && Cells[x+1, yy] % 6 == 5 && by_white == t.IsWhite((sbyte)(x+1),yy);
-  	  return result;
+  	  return
+  		x > 0 && Cells[x-1, yy] % 6 == 5 && by_white == IsWhite((sbyte)(x-1),yy) ||
+  		x < 7 && Cells[x+1, yy] % 6 == 5 && by_white == IsWhite((sbyte)(x+1),yy);
   	}
   	
   	internal bool UnderAttackByRook(sbyte x, sbyte y, bool by_white)
   	{
-      var bd = this;
-
       //Слева
   	  for (int i = x-1; i >= 0; i--)
   	  {
-  		if (Cells[i,y] % 6 == 4 && bd.IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 4 && IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		// Any occupied square blocks the line, whether the piece belongs to the attacker or the
   		// defender.
@@ -233,7 +225,7 @@ namespace BoardData{
   	  //Справа
   	  for (int i = x+1; i <= 7; i++)
   	  {
-  		if (Cells[i,y] % 6 == 4 && bd.IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 4 && IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		if (Cells[i,y] != -1)
   		  break;  		  
@@ -241,7 +233,7 @@ namespace BoardData{
   	  //Сверху
   	  for (int i = y-1; i >= 0; i--)
   	  {
-  		if (Cells[x,i] % 6 == 4 && bd.IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 4 && IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -249,7 +241,7 @@ namespace BoardData{
   	  //Снизу
   	  for (int i = y+1; i <= 7; i++)
   	  {
-  		if (Cells[x,i] % 6 == 4 && bd.IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 4 && IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -259,24 +251,21 @@ namespace BoardData{
 
   	internal bool UnderAttackByKnight(sbyte x, sbyte y, bool by_white)
   	{
-  	  var ju = this;
   	  // Every bound check comes before the array access, so short-circuit evaluation keeps all
   	  // indexes within 0..7.
-  	  var result = 
-  		x <= 6 && y <= 5 && Cells[x+1,y+2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+1),(sbyte)(y+2)) ||
-  		x <= 6 && y >= 2 && Cells[x+1,y-2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+1),(sbyte)(y-2)) ||
-  		x >= 1 && y >= 2 && Cells[x-1,y-2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-1),(sbyte)(y-2)) ||
-  		x >= 1 && y <= 5 && Cells[x-1,y+2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-1),(sbyte)(y+2)) ||
-  		x <= 5 && y <= 6 && Cells[x+2,y+1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+2),(sbyte)(y+1)) ||
-  		x <= 5 && y >= 1 && Cells[x+2,y-1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+2),(sbyte)(y-1)) ||
-  		x >= 2 && y >= 1 && Cells[x-2,y-1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-2),(sbyte)(y-1)) ||
-  		x >= 2 && y <= 6 && Cells[x-2,y+1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-2),(sbyte)(y+1));
-  	  return result;
+  	  return
+  		x <= 6 && y <= 5 && Cells[x+1,y+2] % 6 == 3 && by_white == IsWhite((sbyte)(x+1),(sbyte)(y+2)) ||
+  		x <= 6 && y >= 2 && Cells[x+1,y-2] % 6 == 3 && by_white == IsWhite((sbyte)(x+1),(sbyte)(y-2)) ||
+  		x >= 1 && y >= 2 && Cells[x-1,y-2] % 6 == 3 && by_white == IsWhite((sbyte)(x-1),(sbyte)(y-2)) ||
+  		x >= 1 && y <= 5 && Cells[x-1,y+2] % 6 == 3 && by_white == IsWhite((sbyte)(x-1),(sbyte)(y+2)) ||
+  		x <= 5 && y <= 6 && Cells[x+2,y+1] % 6 == 3 && by_white == IsWhite((sbyte)(x+2),(sbyte)(y+1)) ||
+  		x <= 5 && y >= 1 && Cells[x+2,y-1] % 6 == 3 && by_white == IsWhite((sbyte)(x+2),(sbyte)(y-1)) ||
+  		x >= 2 && y >= 1 && Cells[x-2,y-1] % 6 == 3 && by_white == IsWhite((sbyte)(x-2),(sbyte)(y-1)) ||
+  		x >= 2 && y <= 6 && Cells[x-2,y+1] % 6 == 3 && by_white == IsWhite((sbyte)(x-2),(sbyte)(y+1));
   	}
 
   	internal bool UnderAttackByBishop(sbyte x, sbyte y, bool by_white)
   	{
-  	  var w = this;
   	  sbyte i = x, j = y;
 
   	  while (true)
@@ -288,7 +277,7 @@ namespace BoardData{
   		if (i > 7 || j > 7)
   		  break;
 		
-		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
+		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -301,7 +290,7 @@ namespace BoardData{
   		j--;
   		if (i > 7 || j < 0)
   		  break;
-  		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
+  		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -314,7 +303,7 @@ namespace BoardData{
   		j--;
   		if (i < 0 || j < 0)
   		  break;
-  		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
+  		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -327,7 +316,7 @@ namespace BoardData{
   		j++;
   		if (i < 0 || j > 7)
   		  break;
-  		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
+  		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -338,11 +327,9 @@ namespace BoardData{
 
   	internal bool UnderAttackByQueen(sbyte x, sbyte y, bool by_white)
   	{
-  	  var fs = this;
-  	  
   	  for (int i = x-1; i >= 0; i--)
   	  {
-  		if (Cells[i,y] % 6 == 1 && fs.IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 1 && IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		if (Cells[i,y] != -1)
   		  break;
@@ -350,7 +337,7 @@ namespace BoardData{
   	  //Справа
   	  for (int i = x+1; i <= 7; i++)
   	  {
-  		if (Cells[i,y] % 6 == 1 && fs.IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 1 && IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		if (Cells[i,y] != -1)
   		  break;
@@ -358,7 +345,7 @@ namespace BoardData{
   	  //Сверху
   	  for (int i = y-1; i >= 0; i--)
   	  {
-  		if (Cells[x,i] % 6 == 1 && fs.IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 1 && IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -366,7 +353,7 @@ namespace BoardData{
   	  //Снизу
   	  for (int i = y+1; i <= 7; i++)
   	  {
-  		if (Cells[x,i] % 6 == 1 && fs.IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 1 && IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -381,7 +368,7 @@ namespace BoardData{
   		  if (i > 7 || j > 7)
   			break;
   		
-		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
+		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -394,7 +381,7 @@ namespace BoardData{
   		  j--;
   		  if (i > 7 || j < 0)
   			break;
-  		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
+  		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -407,7 +394,7 @@ namespace BoardData{
   		  j--;
   		  if (i < 0 || j < 0)
   			break;
-  		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
+  		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -420,7 +407,7 @@ namespace BoardData{
   		  j++;
   		  if (i < 0 || j > 7)
   			break;
-  		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
+  		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -433,32 +420,26 @@ namespace BoardData{
 
   	internal bool UnderAttackByKing(sbyte x, sbyte y, bool by_white)
   	{
-  	  var jq = this;
-  	  var result =
-  		x >= 1 && Cells[x-1, y+0] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x-1),(sbyte)(y+0)) ||
-  		x <= 6 && Cells[x+1, y+0] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+1),(sbyte)(y+0)) ||
-  		y >= 1 && Cells[x+0, y-1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+0),(sbyte)(y-1)) ||
-  		y <= 6 && Cells[x+0, y+1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+0),(sbyte)(y+1)) ||
-  		x <= 6 && y <= 6 && Cells[x+1, y+1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+1), (sbyte)(y+1)) ||
-  		x <= 6 && y >= 1 && Cells[x+1, y-1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+1), (sbyte)(y-1)) ||
-  		x >= 1 && y >= 1 && Cells[x-1, y-1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x-1), (sbyte)(y-1)) ||
-  		x >= 1 && y <= 6 && Cells[x-1, y+1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x-1), (sbyte)(y+1));
-  	  return result;
+  	  return
+  		x >= 1 && Cells[x-1, y+0] % 6 == 0 && by_white == IsWhite((sbyte)(x-1),(sbyte)(y+0)) ||
+  		x <= 6 && Cells[x+1, y+0] % 6 == 0 && by_white == IsWhite((sbyte)(x+1),(sbyte)(y+0)) ||
+  		y >= 1 && Cells[x+0, y-1] % 6 == 0 && by_white == IsWhite((sbyte)(x+0),(sbyte)(y-1)) ||
+  		y <= 6 && Cells[x+0, y+1] % 6 == 0 && by_white == IsWhite((sbyte)(x+0),(sbyte)(y+1)) ||
+  		x <= 6 && y <= 6 && Cells[x+1, y+1] % 6 == 0 && by_white == IsWhite((sbyte)(x+1), (sbyte)(y+1)) ||
+  		x <= 6 && y >= 1 && Cells[x+1, y-1] % 6 == 0 && by_white == IsWhite((sbyte)(x+1), (sbyte)(y-1)) ||
+  		x >= 1 && y >= 1 && Cells[x-1, y-1] % 6 == 0 && by_white == IsWhite((sbyte)(x-1), (sbyte)(y-1)) ||
+  		x >= 1 && y <= 6 && Cells[x-1, y+1] % 6 == 0 && by_white == IsWhite((sbyte)(x-1), (sbyte)(y+1));
   	}
 
 	internal bool UnderAttack(sbyte x, sbyte y, bool by_white)
 	{
-	  bool result = false;
-      var b = this;
-  	  // ORing the result variable in adds nothing, since it is always false; the || chain still
-  	  // stops at the first piece kind that attacks.
-  	  result = b.UnderAttackByPawn(x,y,by_white) || result || 
-  		b.UnderAttackByRook(x,y,by_white) || result || 
-  		b.UnderAttackByKnight(x,y,by_white) || result || 
-  		b.UnderAttackByBishop(x,y,by_white) || result || 
-  		b.UnderAttackByQueen(x,y,by_white) || result || 
-  		b.UnderAttackByKing(x,y,by_white);
-  	  return result;
+  	  // The chain stops at the first piece kind that attacks.
+  	  return UnderAttackByPawn(x,y,by_white) ||
+  		UnderAttackByRook(x,y,by_white) ||
+  		UnderAttackByKnight(x,y,by_white) ||
+  		UnderAttackByBishop(x,y,by_white) ||
+  		UnderAttackByQueen(x,y,by_white) ||
+  		UnderAttackByKing(x,y,by_white);
  	}
 
   	internal IEnumerable<Move> GetAllMovesForPawn(sbyte x, sbyte y)
@@ -479,9 +460,8 @@ namespace BoardData{
 	}
   	internal IEnumerable<Move> GetAllMovesForQueen(sbyte x, sbyte y)
     {
-      Board b = this;
       // Queen moves are the rook moves followed by the bishop moves from the same square.
-      return PABCSystem_implementation______.PABCSystem_implementation______.jc<Move>(b.GetAllMovesForRook(x,y), b.GetAllMovesForBishop(x,y));
+      return PABCSystem_implementation______.PABCSystem_implementation______.jc<Move>(GetAllMovesForRook(x,y), GetAllMovesForBishop(x,y));
 	}
   	internal IEnumerable<Move> GetAllMovesForKing(sbyte x, sbyte y)
     {
@@ -490,15 +470,14 @@ namespace BoardData{
 
   	internal IEnumerable<Move> GetAllMoves(sbyte x, sbyte y)
   	{
-  	  Board b = this;
   	  switch (Cells[x,y] % 6)
   	  {
-  	  case 0: return b.GetAllMovesForKing(x,y);
-  	  case 1: return b.GetAllMovesForQueen(x,y);
-  	  case 2: return b.GetAllMovesForBishop(x,y);
-  	  case 3: return b.GetAllMovesForKnight(x,y);
-  	  case 4: return b.GetAllMovesForRook(x,y);
-  	  case 5: return b.GetAllMovesForPawn(x,y);
+  	  case 0: return GetAllMovesForKing(x,y);
+  	  case 1: return GetAllMovesForQueen(x,y);
+  	  case 2: return GetAllMovesForBishop(x,y);
+  	  case 3: return GetAllMovesForKnight(x,y);
+  	  case 4: return GetAllMovesForRook(x,y);
+  	  case 5: return GetAllMovesForPawn(x,y);
   	  // Reached only for an empty square, where -1 % 6 is -1.
   	  default: return new Move[0];
   	  }
@@ -664,18 +643,17 @@ namespace BoardData_implementation______{
   	public override string ToString()
   	{
   	  var ss = "  -  ".ToArray();
-  	  // 65 is 'A' and 56 is '8', so (0,7) prints as "A1" and (4,6) as "E2".
-  	  ss[00] = (char)(65 + fromX);
-  	  ss[01] = (char)(56 - fromY);
-  	  ss[03] = (char)(65 + toX);
-  	  ss[04] = (char)(56 - toY);
+  	  // (0,7) prints as "A1" and (4,6) as "E2".
+  	  ss[00] = (char)('A' + fromX);
+  	  ss[01] = (char)('8' - fromY);
+  	  ss[03] = (char)('A' + toX);
+  	  ss[04] = (char)('8' - toY);
   	  return new string(ss);
   	}
 
   	internal override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
   	{
-  	  var re = new Tuple<int,int,byte>[] { Tuple.Create((int)toX, (int)toY,(byte)0x01) };
-  	  return PABCSystem.PABCSystem.Arr(re);
+  	  return PABCSystem.PABCSystem.Arr(Tuple.Create((int)toX, (int)toY, SimpleKind));
   	}
 
   	internal override bool IsEndPos(int x, int y)
