@@ -39,32 +39,32 @@ namespace BoardData_implementation______
     public void InitTables()
     {
       Array.Resize(ref WhiteLeftTemplate, 3);
-      // Each tuple is (x, y, colour kind): kind 1 marks the king's landing cell, kind 3 the rook's
-      // start and landing cells. White castles on row 7, black on row 0.
-      WhiteLeftTemplate[0] = Tuple.Create(2, 7, (byte)1);
-      WhiteLeftTemplate[1] = Tuple.Create(0, 7, (byte)3);
-      WhiteLeftTemplate[2] = Tuple.Create(3, 7, (byte)3);
+      // Each tuple is (x, y, colour kind): SimpleKind marks the king's landing cell, CastlingKind
+      // the rook's start and landing cells. White castles on row 7, black on row 0.
+      WhiteLeftTemplate[0] = Tuple.Create(2, 7, SimpleKind);
+      WhiteLeftTemplate[1] = Tuple.Create(0, 7, CastlingKind);
+      WhiteLeftTemplate[2] = Tuple.Create(3, 7, CastlingKind);
       
       this.WhiteLeftTiles = WhiteLeftTemplate.ToArray();
       
       Array.Resize(ref WhiteRightTemplate, 3);
-      WhiteRightTemplate[0] = Tuple.Create(6, 7, (byte)1);
-      WhiteRightTemplate[1] = Tuple.Create(7, 7, (byte)3);
-      WhiteRightTemplate[2] = Tuple.Create(5, 7, (byte)3);
+      WhiteRightTemplate[0] = Tuple.Create(6, 7, SimpleKind);
+      WhiteRightTemplate[1] = Tuple.Create(7, 7, CastlingKind);
+      WhiteRightTemplate[2] = Tuple.Create(5, 7, CastlingKind);
       
       this.WhiteRightTiles = WhiteRightTemplate.ToArray();
       
       Array.Resize(ref BlackLeftTemplate, 3);
-      BlackLeftTemplate[0] = Tuple.Create(2, 0, (byte)1);
-      BlackLeftTemplate[1] = Tuple.Create(0, 0, (byte)3);
-      BlackLeftTemplate[2] = Tuple.Create(3, 0, (byte)3);
+      BlackLeftTemplate[0] = Tuple.Create(2, 0, SimpleKind);
+      BlackLeftTemplate[1] = Tuple.Create(0, 0, CastlingKind);
+      BlackLeftTemplate[2] = Tuple.Create(3, 0, CastlingKind);
       
       this.BlackLeftTiles = BlackLeftTemplate.ToArray();
       
       Array.Resize(ref BlackRightTemplate, 3);
-      BlackRightTemplate[0] = Tuple.Create(6, 0, (byte)1);
-      BlackRightTemplate[1] = Tuple.Create(7, 0, (byte)3);
-      BlackRightTemplate[2] = Tuple.Create(5, 0, (byte)3);
+      BlackRightTemplate[0] = Tuple.Create(6, 0, SimpleKind);
+      BlackRightTemplate[1] = Tuple.Create(7, 0, CastlingKind);
+      BlackRightTemplate[2] = Tuple.Create(5, 0, CastlingKind);
       
       this.BlackRightTiles = BlackRightTemplate.ToArray();
     }
@@ -186,9 +186,9 @@ namespace BoardData_implementation______
     internal override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
     {
       var result = new Tuple<int, int, byte>[2];
-      result[0] = Tuple.Create((int)toX, (int)toY, (byte)1);
-      // Kind 1 marks the landing cell, kind 2 the cell of the pawn taken.
-      result[1] = Tuple.Create((int)toX, (int)fromY, (byte)2);
+      result[0] = Tuple.Create((int)toX, (int)toY, SimpleKind);
+      // SimpleKind marks the landing cell, EnPassantKind the cell of the pawn taken.
+      result[1] = Tuple.Create((int)toX, (int)fromY, EnPassantKind);
       return result;
     }
     
@@ -250,7 +250,7 @@ namespace BoardData_implementation______
     internal override IEnumerable<Tuple<int, int, byte>> GetAllColoredTiles()
     {
       var result = new Tuple<int, int, byte>[1];
-      result[0] = Tuple.Create((int)x, (int)y, (byte)4);
+      result[0] = Tuple.Create((int)x, (int)y, PromotionKind);
       return result;
     }
     

@@ -19,17 +19,17 @@ namespace GData_implementation______
 
 		/// <summary>
 		/// A null entry, meaning the square is not highlighted, maps to DarkRed, the marker
-		/// DrawBoard replaces with the board colour. Kind 1 is green on an empty square and red on
+		/// DrawBoard replaces with the board colour. SimpleKind is green on an empty square and red on
 		/// an occupied one.
 		/// </summary>
 		public static ConsoleColor GetColorFromCTId(Board b, Tuple<int, int, byte> CTId) =>
 			CTId == null ? ConsoleColor.DarkRed : 
 			CTId.Item3 switch
 			{
-				1 => b.Cells[CTId.Item1, CTId.Item2] == -1 ? ConsoleColor.Green : ConsoleColor.Red,
-				2 => ConsoleColor.Red,
-				3 => ConsoleColor.Magenta,
-				4 => ConsoleColor.Magenta,
+				Move.SimpleKind => b.Cells[CTId.Item1, CTId.Item2] == -1 ? ConsoleColor.Green : ConsoleColor.Red,
+				Move.EnPassantKind => ConsoleColor.Red,
+				Move.CastlingKind => ConsoleColor.Magenta,
+				Move.PromotionKind => ConsoleColor.Magenta,
 				_ => ConsoleColor.Black,
 			};
 		public static IEnumerable<Tuple<int, int, byte>> GetColoredTiles(Move a) { var b = a; return 
