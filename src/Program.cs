@@ -264,7 +264,7 @@ public static class Program
 	static void DrawPlayerBoard(Board b, bool white)
 	{
 		int row = white ? -1 : 8;
-		bool open = white ? CursorMinY == -1 : cmay == 8;
+		bool open = white ? CursorMinY == -1 : CursorMaxY == 8;
 		// Outside files 2 to 5 the cursor does not stay on the selector row.
 		if (CursorY == row && (CursorX < 2 || CursorX > 5)) CursorY = white ? 0 : 7;
 		DrawBoard(b, 0, 0);
@@ -272,7 +272,7 @@ public static class Program
 		for (int x = 2; x <= 5; x++)
 		{
 			Console.SetCursorPosition(1 + x, row + 1);
-			Console.BackgroundColor = x == CursorX && CursorY == row ? CurrsorColor : FrameColor;
+			Console.BackgroundColor = x == CursorX && CursorY == row ? CursorColor : FrameColor;
 			Console.ForegroundColor = ConsoleColor.White;
 			Console.Write("RNBQ"[x - 2]);
 		}
@@ -294,7 +294,7 @@ public static class Program
 			if (selected.Any(m => m.IsPromotion()))
 			{
 				if (white) CursorMinY = -1;
-				else cmay = 8;
+				else CursorMaxY = 8;
 			}
 			return;
 		}
@@ -302,7 +302,7 @@ public static class Program
 		selected = null;
 		HighlightedTiles.Clear();
 		CursorMinY = 0;
-		cmay = 7;
+		CursorMaxY = 7;
 		CursorY = Math.Max(0, Math.Min(7, CursorY));
 		move?.UseOn(b, true);
 	}

@@ -23,7 +23,7 @@ namespace GData
 			FrameColor 			 = ConsoleColor.Black,
 			WhitePieceColor		 = ConsoleColor.White,
 			BlackPieceColor		 = ConsoleColor.Black,
-			CurrsorColor		 = ConsoleColor.Cyan,
+			CursorColor		 = ConsoleColor.Cyan,
 			BackgroundColor1 	 = ConsoleColor.Gray,
 			BackgroundColor2 	 = ConsoleColor.DarkGray,
 			TempBGColor			 = ConsoleColor.DarkRed;
@@ -32,7 +32,7 @@ namespace GData
 		/// Cursor bounds are inclusive, 0 to 7 on both axes; the key thread keeps the cursor within
 		/// them as it moves it.
 		/// </summary>
-		public static int CursorX = 0, CursorY = 0, cmix = 0, cmax = 7, CursorMinY = 0, cmay = 7;
+		public static int CursorX = 0, CursorY = 0, CursorMinX = 0, CursorMaxX = 7, CursorMinY = 0, CursorMaxY = 7;
 		/// <summary>
 		/// Each tuple is column, row and a highlight kind; when this list is non-empty it replaces
 		/// the moves computed for the piece under the cursor.
@@ -50,7 +50,7 @@ namespace GData
 			Console.BackgroundColor = ConsoleColor.Gray;
 			// The cursor thread loops forever and is started here, so Init must run only once.
 			Console.Clear();
-			(new Thread(GData_implementation______.GData_implementation______.CurrsorControl)).Start();
+			(new Thread(GData_implementation______.GData_implementation______.CursorControl)).Start();
 		}
 		public static void Display(int w, int row, string s)
 		{
@@ -65,41 +65,41 @@ namespace GData
 
 		public static void DrawBoard(Board b, int dx, int dy)
 		{
-			var regulardx = new string('█', 10);
+			var frameRow = new string('█', 10);
 			// Moves are only computed for a piece whose colour matches the side to move; an empty
 			// square or an opponent's piece yields no highlights.
-			var CT = HighlightedTiles.Count == 0 ? (
+			var coloredTiles = HighlightedTiles.Count == 0 ? (
 				// если клетка занята и сейчас ход чужих фигур, нельзя вычислять ходы (вычисляем только свои): 
 				b.Cells[CursorX, CursorY] != -1 && b.white_move == b.IsWhite((sbyte)CursorX, (sbyte)CursorY) ?
 				OnlyAllowed(b.GetAllMoves((sbyte)CursorX, (sbyte)CursorY), b.Copy()).SelectMany(GetColoredTiles).ToList()
 				: new List<Tuple<int, int, byte>> { }) : HighlightedTiles;
 
 			Console.SetCursorPosition(dx, dy);
-				Console.ForegroundColor = BlackPieceColor;
-				Console.Write((regulardx));
+				Console.ForegroundColor = FrameColor;
+				Console.Write(frameRow);
 			for(var y = 0; y <= 7; y++)
 			{
 				Console.SetCursorPosition(dx, dy + y +1);
-				Console.ForegroundColor = BlackPieceColor;
+				Console.ForegroundColor = FrameColor;
 				Console.Write('█');
 				for(var x = 0; x <= 7; x++)
 				{
 					var c = !(x == CursorX && y == CursorY) ?
-						GetColorFromCTId(b, CT.FirstOrDefault(z => z.Item1 == x && z.Item2 == y)) :
-						CurrsorColor;
-					// DarkRed means no highlight, so the square falls back to the checkerboard:
-					// odd x+y is dark, for example (1,0) is DarkGray.
+						GetTileColor(b, coloredTiles.FirstOrDefault(z => z.Item1 == x && z.Item2 == y)) :
+						CursorColor;
+					// TempBGColor means no highlight, so the square falls back to the checkerboard:
+					// odd x+y is dark, for example (1,0) is BackgroundColor2.
 					Console.BackgroundColor =
-						c  != ConsoleColor.DarkRed ? c :
-						(x + y) % 2 == 1 ? ConsoleColor.DarkGray :
-						ConsoleColor.Gray;
+						c  != TempBGColor ? c :
+						(x + y) % 2 == 1 ? BackgroundColor2 :
+						BackgroundColor1;
 					if(b.Cells[x, y] == -1)
 						Console.Write(' ');
 					else
 					{
 						// Piece codes 0 to 5 are white and 6 to 11 are black; code mod 6 selects
 						// the letter, so 7 is a black Q.
-						Console.ForegroundColor = (b.Cells[x, y] / 6 == 0 ? ConsoleColor.White : ConsoleColor.Black);
+						Console.ForegroundColor = b.Cells[x, y] / 6 == 0 ? WhitePieceColor : BlackPieceColor;
 						switch(b.Cells[x, y] % 6)
 						{
 							case 0:
@@ -123,12 +123,12 @@ namespace GData
 						}
 					}
 				}
-				Console.ForegroundColor = BlackPieceColor;
+				Console.ForegroundColor = FrameColor;
 				Console.Write('█');
 			}
 				Console.SetCursorPosition(dx, dy+9);
-				Console.ForegroundColor = BlackPieceColor;
-				Console.Write((regulardx));
+				Console.ForegroundColor = FrameColor;
+				Console.Write(frameRow);
 		}
 	}
 
