@@ -70,7 +70,7 @@ namespace BoardData{
   	/// Only two SimpleMove instances can match; any other kind, including a subclass that fails the
   	/// cast, gives false.
   	/// </summary>
-  	internal bool IsSameSM(Move m)
+  	internal bool IsSameSimpleMove(Move m)
   	{
   	  var sm0 = this as SimpleMove;
   	  if (sm0 == null)

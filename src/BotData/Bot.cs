@@ -58,8 +58,6 @@ namespace BotData
             using var br = new BinaryReader(File.OpenRead(fname));
             
             brain = NN.Load(br.ReadUInt16(), br);
-            
-            br.BaseStream.Close();
         }
         
         /// <summary>
@@ -98,7 +96,7 @@ namespace BotData
             {
                 return (mge.white_win == white) ? double.PositiveInfinity : double.NegativeInfinity;
             }
-            catch (DrawGE dge)
+            catch (DrawGE)
             {
                 return 0;
             }
@@ -171,7 +169,6 @@ namespace BotData
         {
             Board b = Board.GetStartBoard();
             Move lm2 = null, lm1 = null, m1 = null, m2 = null, pm1 = null, pm2 = null;
-            bool loop = true;
             CurrentBoards[game_id] = b;
             try
             {
@@ -198,7 +195,7 @@ namespace BotData
                     m2.UseOn(b, true);
                     // If each side repeats its own move of two turns before (A to B, B to A, then A
                     // to B again), the game is scored as a draw.
-                    if (m.IsSameSM(lm1) && loop && m2.IsSameSM(lm2)) return 0;
+                    if (m.IsSameSimpleMove(lm1) && m2.IsSameSimpleMove(lm2)) return 0;
                 }
             }
             catch (MateGE mge)
@@ -207,7 +204,7 @@ namespace BotData
                 // since b1 plays white.
                 return mge.white_win ? 1 : -1;
             }
-            catch (DrawGE dge)
+            catch (DrawGE)
             {
                 return 0;
             }
@@ -225,38 +222,36 @@ namespace BotData
             LastGEs = PABCSystem.PABCSystem.ArrFill(CoresUsed, -2);
             CurrentBoards = PABCSystem.PABCSystem.ArrFill(CoresUsed, Board.GetStartBoard());
             
-            var tpab = new Dictionary<Bot, byte>();
-            var tpaw = new Dictionary<Bot, byte>();
+            var black_games_left = new Dictionary<Bot, byte>();
+            var white_games_left = new Dictionary<Bot, byte>();
             foreach (Bot b in bots)
             {
                 b.last_score = 0;
-                tpaw.Add(b, 2);
-                tpab.Add(b, 2);
+                white_games_left.Add(b, 2);
+                black_games_left.Add(b, 2);
             }
-            Func<Bot, Bot, int, int> gproc = PlayOneGame;
-            
             Action<int> multi_game_proc = (int tid) =>
             {
                 while (true)
                 {
                     Bot b1, b2;
-                    // Only tpaw is locked, and it also guards tpab. Both start with equal counts,
-                    // so they run out together.
-                    lock (tpaw)
+                    // Only white_games_left is locked, and it also guards black_games_left. Both
+                    // start with equal counts, so they run out together.
+                    lock (white_games_left)
                     {
-                        if (tpaw.Count == 0) break;
+                        if (white_games_left.Count == 0) break;
                         
-                        b1 = tpaw.ElementAt(PABCSystem.PABCSystem.Random(tpaw.Count)).Key;
-                        b2 = tpab.ElementAt(PABCSystem.PABCSystem.Random(tpab.Count)).Key;
+                        b1 = white_games_left.ElementAt(PABCSystem.PABCSystem.Random(white_games_left.Count)).Key;
+                        b2 = black_games_left.ElementAt(PABCSystem.PABCSystem.Random(black_games_left.Count)).Key;
                         
-                        tpaw[b1]--;
-                        if (tpaw[b1] == 0) tpaw.Remove(b1);
+                        white_games_left[b1]--;
+                        if (white_games_left[b1] == 0) white_games_left.Remove(b1);
                         
-                        tpab[b2]--;
-                        if (tpab[b2] == 0) tpab.Remove(b2);
+                        black_games_left[b2]--;
+                        if (black_games_left[b2] == 0) black_games_left.Remove(b2);
                     }
                     
-                    int ge = gproc(b1, b2, tid);
+                    int ge = PlayOneGame(b1, b2, tid);
                     
                     LastGEs[tid] = ge;
                     
@@ -304,22 +299,12 @@ namespace BotData
         
         public static void InitFrom(string dir)
         {
-            string file_name = "";
-            foreach (string b in Directory.EnumerateFiles(Path.Combine(dir, "Bots")))
-            {
-                file_name = b;
-                new Bot(file_name);
-            }
+            foreach (string file_name in Directory.EnumerateFiles(Path.Combine(dir, "Bots"))) new Bot(file_name);
         }
         
         public static void LoadFrom(string dir)
         {
-            string file_name = "";
-            foreach (string b in Directory.EnumerateFiles(Path.Combine(dir, "Best Bots")))
-            {
-                file_name = b;
-                new Bot(file_name);
-            }
+            foreach (string file_name in Directory.EnumerateFiles(Path.Combine(dir, "Best Bots"))) new Bot(file_name);
         }
         
         public static void NextGen()
@@ -327,35 +312,35 @@ namespace BotData
             Tournament();
             
             best_of_gen.Clear();
-            var bestry_list = new List<Bot>(max_bots);
-            int ythwtrwt = int.MinValue;
+            var survivors = new List<Bot>(max_bots);
+            int best_score = int.MinValue;
             // Bots that share the same first move form one group, and only each group's top
             // scorers go on.
             foreach (System.Linq.IGrouping<int, Bot> q in bots.ToLookup(x => x.FirstMoveHashCode))
             {
-                var s = q.First().last_score;
-                foreach (Bot b in q) if (b.last_score > s) s = b.last_score;
+                var group_best = q.First().last_score;
+                foreach (Bot b in q) if (b.last_score > group_best) group_best = b.last_score;
                 
-                int ts = 0;
+                int top_scorers = 0;
                 bool new_best = false;
-                if (s > ythwtrwt)
+                if (group_best > best_score)
                 {
                     best_of_gen.Clear();
-                    ythwtrwt = s;
+                    best_score = group_best;
                     new_best = true;
                 }
-                else if(s == ythwtrwt)
+                else if(group_best == best_score)
                     new_best = true;
                 foreach (Bot b in q)
-                    if (b.last_score == s)
+                    if (b.last_score == group_best)
                     {
-                        ts++;
-                        // Fewer survivors are kept per group when more cores are in use: up to 2,
+                        top_scorers++;
+                        // Fewer survivors are top_scorers per group when more cores are in use: up to 2,
                         // otherwise 4. Each survivor also adds one mutated copy.
-                        if (ts < (CoresUsed>3 ? 3 : 5))
+                        if (top_scorers < (CoresUsed>3 ? 3 : 5))
                         {
-                            bestry_list.Add(b);
-                            bestry_list.Add(new Bot(b));
+                            survivors.Add(b);
+                            survivors.Add(new Bot(b));
                         }
                         // best_of_gen ends up holding the top scorers of every group tied for the
                         // highest score.
@@ -363,7 +348,7 @@ namespace BotData
                     }
             }
             
-            bots = bestry_list;
+            bots = survivors;
             
             int to_add = max_bots - bots.Count;
             // The rest of the population is filled with children of random survivor pairs. A pair
