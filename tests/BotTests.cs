@@ -17,7 +17,7 @@ public class BotTests
         var bot = new Bot(2);
         var node = ((NEAT_NN)bot.brain).Nodes;
         node[0].Bias = value;
-        Array.Clear(node[0].Biases, 0, node[0].Biases.Length);
+        Array.Clear(node[0].Weights, 0, node[0].Weights.Length);
         return bot;
     }
 

@@ -18,16 +18,16 @@ namespace NEAT_NNData
         {
             // The buffer holds the 128 input features followed by one slot per node, so a node can
             // read the inputs and every earlier node's output.
-            var b = new double[128 + Nodes.Length];
-            NN.GetILFB(input, white).CopyTo(b, 0);
+            var b = new double[InputSize + Nodes.Length];
+            NN.GetInputLayer(input, white).CopyTo(b, 0);
             
             for (int i1 = 0; i1 < Nodes.Length; i1++)
             {
-                b[i1 + 128] = Nodes[i1].Bias;
+                b[i1 + InputSize] = Nodes[i1].Bias;
                 
                 // Node i1 has 128 + i1 weights, so it only reads inputs and nodes before it, which
                 // keeps evaluation to one forward pass.
-                for (int i2 = 0; i2 < Nodes[i1].Biases.Length; i2++) b[i1 + 128] += Nodes[i1].Biases[i2] * b[i2];
+                for (int i2 = 0; i2 < Nodes[i1].Weights.Length; i2++) b[i1 + InputSize] += Nodes[i1].Weights[i2] * b[i2];
             }
             
             // The last node's value is the network's output, so the last node must stay last after
@@ -37,25 +37,22 @@ namespace NEAT_NNData
         
         public override NN Mutate()
         {
-            
-            bool atf = true;
-            
             NEAT_NN n = new NEAT_NN(false);
             
-            int nl = Nodes.Length;
+            int node_count = Nodes.Length;
             
             // Each new id is kept with probability 1/2, so the count of added nodes is geometric:
             // none half the time, one a quarter of the time.
             var new_ids = new List<float>();
             while (PABCSystem.PABCSystem.Random(2) != 0) new_ids.Add((float)PABCSystem.PABCSystem.Random());
             
-            nl += new_ids.Count;
+            node_count += new_ids.Count;
             
             // Sorting the new ids lets them be merged into the old nodes, which are kept in
             // ascending id order.
             new_ids.Sort();
-            var nidse = new_ids.GetEnumerator();
-            bool idse_atf = nidse.MoveNext();
+            var new_ids_enumerator = new_ids.GetEnumerator();
+            bool new_ids_left = new_ids_enumerator.MoveNext();
             
             var old_to_rem = new HashSet<float>();
             while (PABCSystem.PABCSystem.Random(2) != 0)
@@ -65,69 +62,68 @@ namespace NEAT_NNData
             // never be removed.
             old_to_rem.Remove(2);
             
-            nl -= old_to_rem.Count;
+            node_count -= old_to_rem.Count;
             
-            n.Nodes = new NEAT_Node[nl];
-            for (int i = 0; i < nl; i++) n.Nodes[i].InitNode();
+            n.Nodes = new NEAT_Node[node_count];
+            for (int i = 0; i < node_count; i++) n.Nodes[i].InitNode();
             
             // For each new node this records how far its source index lies from i, or int.MinValue
             // if the node is brand new, so later nodes can remap their weights.
-            var old_con = new int[nl];
+            var old_offsets = new int[node_count];
             
-            int old_idsk = 0;
-            for (int i = 0; i < nl; i++)
+            int old_offset = 0;
+            for (int i = 0; i < node_count; i++)
             {
-                while (old_to_rem.Count > 0 && atf & old_to_rem.Remove(Nodes[i + old_idsk].id)) old_idsk++;
+                while (old_to_rem.Count > 0 && old_to_rem.Remove(Nodes[i + old_offset].id)) old_offset++;
                 
                 // A new id goes before the old node with a larger id, which keeps the array
                 // sorted.
-                if (idse_atf && nidse.Current < Nodes[i + old_idsk].id)
+                if (new_ids_left && new_ids_enumerator.Current < Nodes[i + old_offset].id)
                 {
                     // A new node takes index i, so the next step must revisit the same old node.
                     // Lowering the offset here offsets the i++.
-                    old_idsk--;
+                    old_offset--;
                     
                     n.Nodes[i].Bias = PABCSystem.PABCSystem.Random() * 2 - 1;
-                    n.Nodes[i].id = nidse.Current;
+                    n.Nodes[i].id = new_ids_enumerator.Current;
                     
                     // New nodes get random weights in [-1, 1) on all inputs and on every earlier
                     // node.
-                    n.Nodes[i].Biases = new double[128 + i];
-                    for (int i1 = 0; i1 < n.Nodes[i].Biases.Length; i1++)
-                        n.Nodes[i].Biases[i1] = PABCSystem.PABCSystem.Random() * 2 - 1;
+                    n.Nodes[i].Weights = new double[InputSize + i];
+                    for (int i1 = 0; i1 < n.Nodes[i].Weights.Length; i1++)
+                        n.Nodes[i].Weights[i1] = PABCSystem.PABCSystem.Random() * 2 - 1;
                     
-                    idse_atf = nidse.MoveNext();
-                    old_con[i] = int.MinValue;
+                    new_ids_left = new_ids_enumerator.MoveNext();
+                    old_offsets[i] = int.MinValue;
                 }
                 else
                 {
                     // Surviving nodes keep their values plus noise in [-0.1, 0.1).
-                    n.Nodes[i].Bias = Nodes[i + old_idsk].Bias + PABCSystem.PABCSystem.Random() * 0.2 - 0.1;
-                    n.Nodes[i].id = Nodes[i + old_idsk].id;
+                    n.Nodes[i].Bias = Nodes[i + old_offset].Bias + PABCSystem.PABCSystem.Random() * 0.2 - 0.1;
+                    n.Nodes[i].id = Nodes[i + old_offset].id;
                     
-                    n.Nodes[i].Biases = new double[128 + i];
+                    n.Nodes[i].Weights = new double[InputSize + i];
                     
-                    for (int i1 = 0; i1 < 128; i1++) n.Nodes[i].Biases[i1] = Nodes[i + old_idsk].Biases[i1];
-                    for (int i1 = 128; i1 < n.Nodes[i].Biases.Length; i1++)
-                        if (old_con[i1 - 128] == int.MinValue)
-                            n.Nodes[i].Biases[i1] = PABCSystem.PABCSystem.Random() * 2 - 1;
+                    for (int i1 = 0; i1 < InputSize; i1++) n.Nodes[i].Weights[i1] = Nodes[i + old_offset].Weights[i1];
+                    for (int i1 = InputSize; i1 < n.Nodes[i].Weights.Length; i1++)
+                        if (old_offsets[i1 - InputSize] == int.MinValue)
+                            n.Nodes[i].Weights[i1] = PABCSystem.PABCSystem.Random() * 2 - 1;
                         else
-                            n.Nodes[i].Biases[i1] = Nodes[i + old_idsk].Biases[i1 + old_con[i1 - 128]] + PABCSystem.PABCSystem.Random() * 0.2 - 0.1;
+                            n.Nodes[i].Weights[i1] = Nodes[i + old_offset].Weights[i1 + old_offsets[i1 - InputSize]] + PABCSystem.PABCSystem.Random() * 0.2 - 0.1;
                     
-                    old_con[i] = old_idsk;
+                    old_offsets[i] = old_offset;
                 }
             }
             
             return n;
         }
         
-        public override NN Mutate(NN _n2)
+        /// <summary>
+        /// The child is a mutated copy of this network; n2 is not used.
+        /// </summary>
+        public override NN Mutate(NN n2)
         {
-            var n = new NEAT_NN(false);
-            var d = _n2 as NEAT_NN;
-            n = this;
-            
-            return n.Mutate();
+            return Mutate();
         }
         
         /// <summary>
@@ -137,8 +133,8 @@ namespace NEAT_NNData
         {
             Nodes = new NEAT_Node[1];
             for (int i = 0; i < Nodes.Length; i++) Nodes[i].InitNode();
-            Nodes[0].Biases = new double[128];
-            for (int i = 0; i < 128; i++) Nodes[0].Biases[i] = PABCSystem.PABCSystem.Random() * 2 - 1;
+            Nodes[0].Weights = new double[InputSize];
+            for (int i = 0; i < InputSize; i++) Nodes[0].Weights[i] = PABCSystem.PABCSystem.Random() * 2 - 1;
             Nodes[0].id = 2;
         }
         
@@ -155,8 +151,8 @@ namespace NEAT_NNData
                 
                 // The weight count is implied by the node's position, 128 + i, so the file stores
                 // no lengths.
-                Nodes[i].Biases = new double[128 + i];
-                for (int i1 = 0; i1 < Nodes[i].Biases.Length; i1++) Nodes[i].Biases[i1] = br.ReadDouble();
+                Nodes[i].Weights = new double[InputSize + i];
+                for (int i1 = 0; i1 < Nodes[i].Weights.Length; i1++) Nodes[i].Weights[i1] = br.ReadDouble();
             }
         }
         
@@ -173,15 +169,13 @@ namespace NEAT_NNData
                 
                 bw.Write(Nodes[i].Bias);
                 
-                for (int i1 = 0; i1 < Nodes[i].Biases.Length; i1++) bw.Write(Nodes[i].Biases[i1]);
+                for (int i1 = 0; i1 < Nodes[i].Weights.Length; i1++) bw.Write(Nodes[i].Weights[i1]);
             }
         }
         
         public override string ToString()
         {
-            string r = "";
-            r = "NEAT_NN(" + Nodes.Length.ToString() + ":\n\t" + PABCSystem_implementation______.PABCSystem_implementation______.JoinIntoString<NEAT_Node>(Nodes, "\n\t") + "\n)";
-            return r;
+            return "NEAT_NN(" + Nodes.Length.ToString() + ":\n\t" + PABCSystem_implementation______.PABCSystem_implementation______.JoinIntoString<NEAT_Node>(Nodes, "\n\t") + "\n)";
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Numerics;
 using NNData;
 
 namespace NEAT_NNData
@@ -8,7 +7,7 @@ namespace NEAT_NNData
     public float id;
     public double Bias;
     
-    public double[] Biases;
+    public double[] Weights;
     
     /// <summary>
     /// Gives a node of a new array its empty values; the callers then set its id, bias and weights.
@@ -17,16 +16,16 @@ namespace NEAT_NNData
     {
       id = 0;
       Bias = 0;
-      Biases = new double[0];
+      Weights = new double[0];
     }
     
     public override string ToString()
     {
-      return $"NEAT_Node(id = {id}, c = {Bias}, cns.Length = {Biases.Length})";
+      return $"NEAT_Node(id = {id}, c = {Bias}, cns.Length = {Weights.Length})";
     }
     
     /// <summary>
-    /// Biases are compared by reference, so two nodes with equal but separate arrays are unequal.
+    /// Weights are compared by reference, so two nodes with equal but separate arrays are unequal.
     /// </summary>
     public static bool operator ==(NEAT_Node a, NEAT_Node b)
     {
@@ -38,7 +37,7 @@ namespace NEAT_NNData
       
       // A node whose arrays match by reference counts as equal even if the contents were changed
       // afterwards.
-      if (a.Biases != b.Biases)
+      if (a.Weights != b.Weights)
         return false;
       
       return true;
@@ -52,7 +51,7 @@ namespace NEAT_NNData
       if (a.Bias != b.Bias)
         return true;
       
-      if (a.Biases != b.Biases)
+      if (a.Weights != b.Weights)
         return true;
       
       return false;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Numerics;
 using NEAT_NNData;
 using NNData;
 
@@ -11,7 +10,7 @@ namespace SNNData
     /// <summary>
     /// Two inputs per cell: 64 cells times 2 gives 128.
     /// </summary>
-    public const int inputsC = 8 * 8 * 2;
+    public const int InputSize = 8 * 8 * 2;
     
     /// <summary>
     /// Scaled logistic with range (-1, 1); for example Sigmoid(0) is 0.
@@ -26,23 +25,23 @@ namespace SNNData
     /// to the side scored, +1 otherwise, and input 1 is the piece kind 0-5; an empty cell (-1)
     /// gives -1 / 6 = 0 and -1 % 6 = -1.
     /// </summary>
-    protected internal static double[] GetILFB(
+    protected internal static double[] GetInputLayer(
       BoardData.Board input,
       bool white
     )
     {
-      var result = new double[inputsC];
+      var result = new double[InputSize];
       
       for (var y = 0; y <= 7; y++)
         for (var x = 0; x <= 7; x++)
         {
-          var xn_ = white ?
+          var index = white ?
             (y * 8 + x) * 2
           :
             (((7 - y) * 8) + (7 - x)) * 2;
           
-          result[xn_ + 0] = (input.Cells[x, y] / 6 != (white ? 1 : 0) ? +1 : -1);
-          result[xn_ + 1] = input.Cells[x, y] % 6;
+          result[index + 0] = (input.Cells[x, y] / 6 != (white ? 1 : 0) ? +1 : -1);
+          result[index + 1] = input.Cells[x, y] % 6;
         }
       return result;
     }
