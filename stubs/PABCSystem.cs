@@ -54,7 +54,7 @@ namespace PABCSystem_implementation______
     public static class PABCSystem_implementation______
     {
         /// <summary>A new array of a's items followed by b's.</summary>
-        public static T[] jc<T>(IEnumerable<T> a, IEnumerable<T> b) => a.Concat(b).ToArray();
+        public static T[] Concat<T>(IEnumerable<T> a, IEnumerable<T> b) => a.Concat(b).ToArray();
 
         public static string JoinIntoString<T>(IEnumerable<T> items, string separator) => string.Join(separator, items);
     }

@@ -461,7 +461,7 @@ namespace BoardData{
   	internal IEnumerable<Move> GetAllMovesForQueen(sbyte x, sbyte y)
     {
       // Queen moves are the rook moves followed by the bishop moves from the same square.
-      return PABCSystem_implementation______.PABCSystem_implementation______.jc<Move>(GetAllMovesForRook(x,y), GetAllMovesForBishop(x,y));
+      return PABCSystem_implementation______.PABCSystem_implementation______.Concat<Move>(GetAllMovesForRook(x,y), GetAllMovesForBishop(x,y));
 	}
   	internal IEnumerable<Move> GetAllMovesForKing(sbyte x, sbyte y)
     {
@@ -517,7 +517,7 @@ namespace BoardData{
 	/// <summary>
 	/// Appends the items' text and a line end to the file.
 	/// </summary>
-	public static void WTF(string fileName, params object[] obj)
+	public static void WriteToFile(string fileName, params object[] obj)
 	{
 	  File.AppendAllText(fileName, string.Concat(obj) + Environment.NewLine);
 	}
@@ -556,21 +556,21 @@ namespace BoardData_implementation______{
     public void WriteErrorLog()
     {
       // The beep runs on its own thread so that logging is not delayed by the second-long tone.
-      new Thread(delegate(){Console.Beep(1000,1000);}).Start();
+      new Thread(Beep).Start();
 		// The first write to a new log records the start time before any error entry.
 		if(!File.Exists("Errors.txt"))
 		{
-		  BoardData.BoardData.WTF("Errors.txt", new object[]{"Started|", BoardData_implementation______.StartTime});
+		  BoardData.BoardData.WriteToFile("Errors.txt", new object[]{"Started|", BoardData_implementation______.StartTime});
 		}
-      bool h = true;
+      bool writing = true;
       int tries = 0;
       // Tries the write up to ten times, a tenth of a second apart, then lets the last failure through.
-      while(h)
+      while(writing)
       {
         try
         {
-        BoardData.BoardData.WTF("Errors.txt", PABCSystem_implementation______.PABCSystem_implementation______.jc<object>(new object[]{DateTime.Now, '|'}, obj));
-        h = false;
+        BoardData.BoardData.WriteToFile("Errors.txt", PABCSystem_implementation______.PABCSystem_implementation______.Concat<object>(new object[]{DateTime.Now, '|'}, obj));
+        writing = false;
         }
         catch(Exception) when (++tries < 10)
         {

@@ -75,18 +75,18 @@ namespace BoardData_implementation______
     internal override void UseOn(BoardData.Board b, bool look_for_GE)
     {
       b.StartMove();
-      int xk, xn_, xl;
+      int kingX, rookToX, rookFromX;
       if (left)
       {
-        xk = 2;
-        xn_ = 3;
-        xl = 0;
+        kingX = 2;
+        rookToX = 3;
+        rookFromX = 0;
       }
       else
       {
-        xk = 6;
-        xn_ = 5;
-        xl = 7;
+        kingX = 6;
+        rookToX = 5;
+        rookFromX = 7;
       }
       
       int y;
@@ -97,20 +97,20 @@ namespace BoardData_implementation______
         b.wko = false;
         // Piece codes here are 0 king and 4 rook for white, 6 and 10 for black, matching code / 6
         // as colour and code % 6 as kind.
-        b.Cells[xk, y] = 0;
-        b.Cells[xn_, y] = 4;
+        b.Cells[kingX, y] = 0;
+        b.Cells[rookToX, y] = 4;
       }
       else
       {
         y = 0;
         b.bko = false;
-        b.Cells[xk, y] = 6;
-        b.Cells[xn_, y] = 10;
+        b.Cells[kingX, y] = 6;
+        b.Cells[rookToX, y] = 10;
       }
       
       // Emptied after placing so the king and rook cells written above are never overwritten,
       // since files 4 and 0/7 differ from 2/3/5/6.
-      b.Cells[xl, y] = -1;
+      b.Cells[rookFromX, y] = -1;
       b.Cells[4, y] = -1;
       
       // With look_for_GE false the move stays unfinished, which lets LegalMoveChecker test it

@@ -39,9 +39,7 @@ namespace PABCSystem
         {
         }
         public override string ToString() {
-		  string result = "";
-		  result = PABCSystem.Format("file of {0}", ElementType);
-		  return result;
+		  return PABCSystem.Format("file of {0}", ElementType);
 		}
     }
     public sealed class BinaryFile : AbstractBinaryFile
@@ -50,9 +48,7 @@ namespace PABCSystem
         {
         }
         public override string ToString() {
-		  string result = "";
-		  result = "file";
-		  return result;
+		  return "file";
 		}
     }
 }
