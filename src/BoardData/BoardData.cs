@@ -200,22 +200,26 @@ namespace BoardData{
 
   	internal bool UnderAttackByPawn(sbyte x, sbyte y, bool by_white)
   	{
+  	  var t = this;
   	  // A white pawn attacks from y+1, so nothing can attack row 7; a black pawn attacks from y-1,
   	  // so nothing can attack row 0.
   	  if (by_white && y == 7 || !by_white && y == 0)
   		return false;
   	  var yy = (sbyte)(by_white ? y + 1 : y - 1);
-  	  return
-  		x > 0 && Cells[x-1, yy] % 6 == 5 && by_white == IsWhite((sbyte)(x-1),yy) ||
-  		x < 7 && Cells[x+1, yy] % 6 == 5 && by_white == IsWhite((sbyte)(x+1),yy);
+  	  bool result = 
+  		x > 0 && Cells[x-1, yy] % 6 == 5 && by_white == t.IsWhite((sbyte)(x-1),yy) ||
+  		x < 7 && Cells[x+1, yy] % 6 == 5 && by_white == t.IsWhite((sbyte)(x+1),yy);
+  	  return result;
   	}
   	
   	internal bool UnderAttackByRook(sbyte x, sbyte y, bool by_white)
   	{
+      var bd = this;
+
       //Слева
   	  for (int i = x-1; i >= 0; i--)
   	  {
-  		if (Cells[i,y] % 6 == 4 && IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 4 && bd.IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		// Any occupied square blocks the line, whether the piece belongs to the attacker or the
   		// defender.
@@ -225,7 +229,7 @@ namespace BoardData{
   	  //Справа
   	  for (int i = x+1; i <= 7; i++)
   	  {
-  		if (Cells[i,y] % 6 == 4 && IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 4 && bd.IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		if (Cells[i,y] != -1)
   		  break;  		  
@@ -233,7 +237,7 @@ namespace BoardData{
   	  //Сверху
   	  for (int i = y-1; i >= 0; i--)
   	  {
-  		if (Cells[x,i] % 6 == 4 && IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 4 && bd.IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -241,7 +245,7 @@ namespace BoardData{
   	  //Снизу
   	  for (int i = y+1; i <= 7; i++)
   	  {
-  		if (Cells[x,i] % 6 == 4 && IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 4 && bd.IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -251,21 +255,24 @@ namespace BoardData{
 
   	internal bool UnderAttackByKnight(sbyte x, sbyte y, bool by_white)
   	{
+  	  var ju = this;
   	  // Every bound check comes before the array access, so short-circuit evaluation keeps all
   	  // indexes within 0..7.
-  	  return
-  		x <= 6 && y <= 5 && Cells[x+1,y+2] % 6 == 3 && by_white == IsWhite((sbyte)(x+1),(sbyte)(y+2)) ||
-  		x <= 6 && y >= 2 && Cells[x+1,y-2] % 6 == 3 && by_white == IsWhite((sbyte)(x+1),(sbyte)(y-2)) ||
-  		x >= 1 && y >= 2 && Cells[x-1,y-2] % 6 == 3 && by_white == IsWhite((sbyte)(x-1),(sbyte)(y-2)) ||
-  		x >= 1 && y <= 5 && Cells[x-1,y+2] % 6 == 3 && by_white == IsWhite((sbyte)(x-1),(sbyte)(y+2)) ||
-  		x <= 5 && y <= 6 && Cells[x+2,y+1] % 6 == 3 && by_white == IsWhite((sbyte)(x+2),(sbyte)(y+1)) ||
-  		x <= 5 && y >= 1 && Cells[x+2,y-1] % 6 == 3 && by_white == IsWhite((sbyte)(x+2),(sbyte)(y-1)) ||
-  		x >= 2 && y >= 1 && Cells[x-2,y-1] % 6 == 3 && by_white == IsWhite((sbyte)(x-2),(sbyte)(y-1)) ||
-  		x >= 2 && y <= 6 && Cells[x-2,y+1] % 6 == 3 && by_white == IsWhite((sbyte)(x-2),(sbyte)(y+1));
+  	  var result = 
+  		x <= 6 && y <= 5 && Cells[x+1,y+2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+1),(sbyte)(y+2)) ||
+  		x <= 6 && y >= 2 && Cells[x+1,y-2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+1),(sbyte)(y-2)) ||
+  		x >= 1 && y >= 2 && Cells[x-1,y-2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-1),(sbyte)(y-2)) ||
+  		x >= 1 && y <= 5 && Cells[x-1,y+2] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-1),(sbyte)(y+2)) ||
+  		x <= 5 && y <= 6 && Cells[x+2,y+1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+2),(sbyte)(y+1)) ||
+  		x <= 5 && y >= 1 && Cells[x+2,y-1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x+2),(sbyte)(y-1)) ||
+  		x >= 2 && y >= 1 && Cells[x-2,y-1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-2),(sbyte)(y-1)) ||
+  		x >= 2 && y <= 6 && Cells[x-2,y+1] % 6 == 3 && by_white == ju.IsWhite((sbyte)(x-2),(sbyte)(y+1));
+  	  return result;
   	}
 
   	internal bool UnderAttackByBishop(sbyte x, sbyte y, bool by_white)
   	{
+  	  var w = this;
   	  sbyte i = x, j = y;
 
   	  while (true)
@@ -277,7 +284,7 @@ namespace BoardData{
   		if (i > 7 || j > 7)
   		  break;
 		
-		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
+		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -290,7 +297,7 @@ namespace BoardData{
   		j--;
   		if (i > 7 || j < 0)
   		  break;
-  		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
+  		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -303,7 +310,7 @@ namespace BoardData{
   		j--;
   		if (i < 0 || j < 0)
   		  break;
-  		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
+  		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -316,7 +323,7 @@ namespace BoardData{
   		j++;
   		if (i < 0 || j > 7)
   		  break;
-  		if (Cells[i,j] % 6 == 2 && by_white == IsWhite(i,j))
+  		if (Cells[i,j] % 6 == 2 && by_white == w.IsWhite(i,j))
   		  return true;
   		if (Cells[i,j] != -1)
   		  break;
@@ -327,9 +334,11 @@ namespace BoardData{
 
   	internal bool UnderAttackByQueen(sbyte x, sbyte y, bool by_white)
   	{
+  	  var fs = this;
+  	  
   	  for (int i = x-1; i >= 0; i--)
   	  {
-  		if (Cells[i,y] % 6 == 1 && IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 1 && fs.IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		if (Cells[i,y] != -1)
   		  break;
@@ -337,7 +346,7 @@ namespace BoardData{
   	  //Справа
   	  for (int i = x+1; i <= 7; i++)
   	  {
-  		if (Cells[i,y] % 6 == 1 && IsWhite((sbyte)i,y) == by_white)
+  		if (Cells[i,y] % 6 == 1 && fs.IsWhite((sbyte)i,y) == by_white)
   		  return true;
   		if (Cells[i,y] != -1)
   		  break;
@@ -345,7 +354,7 @@ namespace BoardData{
   	  //Сверху
   	  for (int i = y-1; i >= 0; i--)
   	  {
-  		if (Cells[x,i] % 6 == 1 && IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 1 && fs.IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -353,7 +362,7 @@ namespace BoardData{
   	  //Снизу
   	  for (int i = y+1; i <= 7; i++)
   	  {
-  		if (Cells[x,i] % 6 == 1 && IsWhite(x,(sbyte)i) == by_white)
+  		if (Cells[x,i] % 6 == 1 && fs.IsWhite(x,(sbyte)i) == by_white)
   		  return true;
   		if (Cells[x,i] != -1)
   		  break;
@@ -368,7 +377,7 @@ namespace BoardData{
   		  if (i > 7 || j > 7)
   			break;
   		
-		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
+		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -381,7 +390,7 @@ namespace BoardData{
   		  j--;
   		  if (i > 7 || j < 0)
   			break;
-  		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
+  		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -394,7 +403,7 @@ namespace BoardData{
   		  j--;
   		  if (i < 0 || j < 0)
   			break;
-  		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
+  		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -407,7 +416,7 @@ namespace BoardData{
   		  j++;
   		  if (i < 0 || j > 7)
   			break;
-  		  if (Cells[i,j] % 6 == 1 && by_white == IsWhite(i,j))
+  		  if (Cells[i,j] % 6 == 1 && by_white == fs.IsWhite(i,j))
   			return true;
   		  if (Cells[i,j] != -1)
   			break;
@@ -420,15 +429,17 @@ namespace BoardData{
 
   	internal bool UnderAttackByKing(sbyte x, sbyte y, bool by_white)
   	{
-  	  return
-  		x >= 1 && Cells[x-1, y+0] % 6 == 0 && by_white == IsWhite((sbyte)(x-1),(sbyte)(y+0)) ||
-  		x <= 6 && Cells[x+1, y+0] % 6 == 0 && by_white == IsWhite((sbyte)(x+1),(sbyte)(y+0)) ||
-  		y >= 1 && Cells[x+0, y-1] % 6 == 0 && by_white == IsWhite((sbyte)(x+0),(sbyte)(y-1)) ||
-  		y <= 6 && Cells[x+0, y+1] % 6 == 0 && by_white == IsWhite((sbyte)(x+0),(sbyte)(y+1)) ||
-  		x <= 6 && y <= 6 && Cells[x+1, y+1] % 6 == 0 && by_white == IsWhite((sbyte)(x+1), (sbyte)(y+1)) ||
-  		x <= 6 && y >= 1 && Cells[x+1, y-1] % 6 == 0 && by_white == IsWhite((sbyte)(x+1), (sbyte)(y-1)) ||
-  		x >= 1 && y >= 1 && Cells[x-1, y-1] % 6 == 0 && by_white == IsWhite((sbyte)(x-1), (sbyte)(y-1)) ||
-  		x >= 1 && y <= 6 && Cells[x-1, y+1] % 6 == 0 && by_white == IsWhite((sbyte)(x-1), (sbyte)(y+1));
+  	  var jq = this;
+  	  var result =
+  		x >= 1 && Cells[x-1, y+0] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x-1),(sbyte)(y+0)) ||
+  		x <= 6 && Cells[x+1, y+0] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+1),(sbyte)(y+0)) ||
+  		y >= 1 && Cells[x+0, y-1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+0),(sbyte)(y-1)) ||
+  		y <= 6 && Cells[x+0, y+1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+0),(sbyte)(y+1)) ||
+  		x <= 6 && y <= 6 && Cells[x+1, y+1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+1), (sbyte)(y+1)) ||
+  		x <= 6 && y >= 1 && Cells[x+1, y-1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x+1), (sbyte)(y-1)) ||
+  		x >= 1 && y >= 1 && Cells[x-1, y-1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x-1), (sbyte)(y-1)) ||
+  		x >= 1 && y <= 6 && Cells[x-1, y+1] % 6 == 0 && by_white == jq.IsWhite((sbyte)(x-1), (sbyte)(y+1));
+  	  return result;
   	}
 
 	internal bool UnderAttack(sbyte x, sbyte y, bool by_white)
@@ -460,8 +471,9 @@ namespace BoardData{
 	}
   	internal IEnumerable<Move> GetAllMovesForQueen(sbyte x, sbyte y)
     {
+      Board b = this;
       // Queen moves are the rook moves followed by the bishop moves from the same square.
-      return PABCSystem_implementation______.PABCSystem_implementation______.Concat<Move>(GetAllMovesForRook(x,y), GetAllMovesForBishop(x,y));
+      return PABCSystem_implementation______.PABCSystem_implementation______.Concat<Move>(b.GetAllMovesForRook(x,y), b.GetAllMovesForBishop(x,y));
 	}
   	internal IEnumerable<Move> GetAllMovesForKing(sbyte x, sbyte y)
     {
@@ -470,14 +482,15 @@ namespace BoardData{
 
   	internal IEnumerable<Move> GetAllMoves(sbyte x, sbyte y)
   	{
+  	  Board b = this;
   	  switch (Cells[x,y] % 6)
   	  {
-  	  case 0: return GetAllMovesForKing(x,y);
-  	  case 1: return GetAllMovesForQueen(x,y);
-  	  case 2: return GetAllMovesForBishop(x,y);
-  	  case 3: return GetAllMovesForKnight(x,y);
-  	  case 4: return GetAllMovesForRook(x,y);
-  	  case 5: return GetAllMovesForPawn(x,y);
+  	  case 0: return b.GetAllMovesForKing(x,y);
+  	  case 1: return b.GetAllMovesForQueen(x,y);
+  	  case 2: return b.GetAllMovesForBishop(x,y);
+  	  case 3: return b.GetAllMovesForKnight(x,y);
+  	  case 4: return b.GetAllMovesForRook(x,y);
+  	  case 5: return b.GetAllMovesForPawn(x,y);
   	  // Reached only for an empty square, where -1 % 6 is -1.
   	  default: return new Move[0];
   	  }
@@ -643,11 +656,11 @@ namespace BoardData_implementation______{
   	public override string ToString()
   	{
   	  var ss = "  -  ".ToArray();
-  	  // (0,7) prints as "A1" and (4,6) as "E2".
-  	  ss[00] = (char)('A' + fromX);
-  	  ss[01] = (char)('8' - fromY);
-  	  ss[03] = (char)('A' + toX);
-  	  ss[04] = (char)('8' - toY);
+  	  // 65 is 'A' and 56 is '8', so (0,7) prints as "A1" and (4,6) as "E2".
+  	  ss[00] = (char)(65 + fromX);
+  	  ss[01] = (char)(56 - fromY);
+  	  ss[03] = (char)(65 + toX);
+  	  ss[04] = (char)(56 - toY);
   	  return new string(ss);
   	}
 

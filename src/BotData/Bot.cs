@@ -318,21 +318,21 @@ namespace BotData
             // scorers go on.
             foreach (System.Linq.IGrouping<int, Bot> q in bots.ToLookup(x => x.FirstMoveHashCode))
             {
-                var group_best = q.First().last_score;
-                foreach (Bot b in q) if (b.last_score > group_best) group_best = b.last_score;
+                var s = q.First().last_score;
+                foreach (Bot b in q) if (b.last_score > s) s = b.last_score;
                 
                 int top_scorers = 0;
                 bool new_best = false;
-                if (group_best > best_score)
+                if (s > best_score)
                 {
                     best_of_gen.Clear();
-                    best_score = group_best;
+                    best_score = s;
                     new_best = true;
                 }
-                else if(group_best == best_score)
+                else if(s == best_score)
                     new_best = true;
                 foreach (Bot b in q)
-                    if (b.last_score == group_best)
+                    if (b.last_score == s)
                     {
                         top_scorers++;
                         // Fewer survivors are top_scorers per group when more cores are in use: up to 2,

@@ -43,9 +43,9 @@ namespace GData_implementation______
 				{
 					// Key codes 37/65 are Left and A, 39/68 Right and D, 38/87 Up and W, 40/83
 					// Down and S.
-					if(GetKeyState(37) >> 7 == 1 || GetKeyState(65) >> 7 == 1)
+					if(GetKeyState((byte)37) >> 7 == 1 || GetKeyState((byte)65) >> 7 == 1)
 						CursorX = Math.Max(CursorX - 1, CursorMinX);
-					if(GetKeyState(39) >> 7 == 1 || GetKeyState(68) >> 7 == 1)
+					if(GetKeyState((byte)39) >> 7 == 1 || GetKeyState((byte)68) >> 7 == 1)
 						CursorX = Math.Min(CursorX + 1, CursorMaxX);
 					if(CursorX < CursorMinX)
 						CursorX = CursorMinX;
@@ -54,9 +54,9 @@ namespace GData_implementation______
 				}
 				if(!last_tick_vpressed)
 				{
-					if(GetKeyState(38) >> 7 == 1 || GetKeyState(87) >> 7 == 1)
+					if(GetKeyState((byte)38) >> 7 == 1 || GetKeyState((byte)87) >> 7 == 1)
 						CursorY = Math.Max(CursorY - 1, CursorMinY);
-					if(GetKeyState(40) >> 7 == 1 || GetKeyState(83) >> 7 == 1)
+					if(GetKeyState((byte)40) >> 7 == 1 || GetKeyState((byte)83) >> 7 == 1)
 						CursorY = Math.Min(CursorY + 1, CursorMaxY);
 					if(CursorY < CursorMinY)
 						CursorY = CursorMinY;
@@ -64,14 +64,14 @@ namespace GData_implementation______
 						CursorY = CursorMaxY;
 				}	
 				// Sampled after the move so the next pass ignores a key still held down.
-				last_tick_hpressed = GetKeyState(37) >> 7 == 1 ||
-				GetKeyState(39) >> 7 == 1 ||
-				GetKeyState(65) >> 7 == 1 ||
-				GetKeyState(68) >> 7 == 1;
-				last_tick_vpressed = GetKeyState(38) >> 7 == 1 ||
-				GetKeyState(40) >> 7 == 1 ||
-				GetKeyState(87) >> 7 == 1 ||
-				GetKeyState(83) >> 7 == 1;
+				last_tick_hpressed = GetKeyState((byte)37) >> 7 == 1 ||
+				GetKeyState((byte)39) >> 7 == 1 ||
+				GetKeyState((byte)65) >> 7 == 1 ||
+				GetKeyState((byte)68) >> 7 == 1;
+				last_tick_vpressed = GetKeyState((byte)38) >> 7 == 1 ||
+				GetKeyState((byte)40) >> 7 == 1 ||
+				GetKeyState((byte)87) >> 7 == 1 ||
+				GetKeyState((byte)83) >> 7 == 1;
 				// Polls about every 5 ms; a press shorter than that can be missed.
 				Sleep(5);
 			}

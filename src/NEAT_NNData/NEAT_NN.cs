@@ -18,16 +18,16 @@ namespace NEAT_NNData
         {
             // The buffer holds the 128 input features followed by one slot per node, so a node can
             // read the inputs and every earlier node's output.
-            var b = new double[InputSize + Nodes.Length];
+            var b = new double[inputsC + Nodes.Length];
             NN.GetInputLayer(input, white).CopyTo(b, 0);
             
             for (int i1 = 0; i1 < Nodes.Length; i1++)
             {
-                b[i1 + InputSize] = Nodes[i1].Bias;
+                b[i1 + inputsC] = Nodes[i1].Bias;
                 
                 // Node i1 has 128 + i1 weights, so it only reads inputs and nodes before it, which
                 // keeps evaluation to one forward pass.
-                for (int i2 = 0; i2 < Nodes[i1].Weights.Length; i2++) b[i1 + InputSize] += Nodes[i1].Weights[i2] * b[i2];
+                for (int i2 = 0; i2 < Nodes[i1].Weights.Length; i2++) b[i1 + inputsC] += Nodes[i1].Weights[i2] * b[i2];
             }
             
             // The last node's value is the network's output, so the last node must stay last after
@@ -89,7 +89,7 @@ namespace NEAT_NNData
                     
                     // New nodes get random weights in [-1, 1) on all inputs and on every earlier
                     // node.
-                    n.Nodes[i].Weights = new double[InputSize + i];
+                    n.Nodes[i].Weights = new double[inputsC + i];
                     for (int i1 = 0; i1 < n.Nodes[i].Weights.Length; i1++)
                         n.Nodes[i].Weights[i1] = PABCSystem.PABCSystem.Random() * 2 - 1;
                     
@@ -102,14 +102,14 @@ namespace NEAT_NNData
                     n.Nodes[i].Bias = Nodes[i + old_offset].Bias + PABCSystem.PABCSystem.Random() * 0.2 - 0.1;
                     n.Nodes[i].id = Nodes[i + old_offset].id;
                     
-                    n.Nodes[i].Weights = new double[InputSize + i];
+                    n.Nodes[i].Weights = new double[inputsC + i];
                     
-                    for (int i1 = 0; i1 < InputSize; i1++) n.Nodes[i].Weights[i1] = Nodes[i + old_offset].Weights[i1];
-                    for (int i1 = InputSize; i1 < n.Nodes[i].Weights.Length; i1++)
-                        if (old_offsets[i1 - InputSize] == int.MinValue)
+                    for (int i1 = 0; i1 < inputsC; i1++) n.Nodes[i].Weights[i1] = Nodes[i + old_offset].Weights[i1];
+                    for (int i1 = inputsC; i1 < n.Nodes[i].Weights.Length; i1++)
+                        if (old_offsets[i1 - inputsC] == int.MinValue)
                             n.Nodes[i].Weights[i1] = PABCSystem.PABCSystem.Random() * 2 - 1;
                         else
-                            n.Nodes[i].Weights[i1] = Nodes[i + old_offset].Weights[i1 + old_offsets[i1 - InputSize]] + PABCSystem.PABCSystem.Random() * 0.2 - 0.1;
+                            n.Nodes[i].Weights[i1] = Nodes[i + old_offset].Weights[i1 + old_offsets[i1 - inputsC]] + PABCSystem.PABCSystem.Random() * 0.2 - 0.1;
                     
                     old_offsets[i] = old_offset;
                 }
@@ -133,8 +133,8 @@ namespace NEAT_NNData
         {
             Nodes = new NEAT_Node[1];
             for (int i = 0; i < Nodes.Length; i++) Nodes[i].InitNode();
-            Nodes[0].Weights = new double[InputSize];
-            for (int i = 0; i < InputSize; i++) Nodes[0].Weights[i] = PABCSystem.PABCSystem.Random() * 2 - 1;
+            Nodes[0].Weights = new double[inputsC];
+            for (int i = 0; i < inputsC; i++) Nodes[0].Weights[i] = PABCSystem.PABCSystem.Random() * 2 - 1;
             Nodes[0].id = 2;
         }
         
@@ -151,7 +151,7 @@ namespace NEAT_NNData
                 
                 // The weight count is implied by the node's position, 128 + i, so the file stores
                 // no lengths.
-                Nodes[i].Weights = new double[InputSize + i];
+                Nodes[i].Weights = new double[inputsC + i];
                 for (int i1 = 0; i1 < Nodes[i].Weights.Length; i1++) Nodes[i].Weights[i1] = br.ReadDouble();
             }
         }

@@ -1,3 +1,4 @@
+using System.Numerics;
 using NNData;
 
 namespace NEAT_NNData

@@ -1,4 +1,5 @@
 using System;
+using System.Numerics;
 
 using PABCSystem_implementation______;
 
@@ -39,7 +40,9 @@ namespace PABCSystem
         {
         }
         public override string ToString() {
-		  return PABCSystem.Format("file of {0}", ElementType);
+		  string result = "";
+		  result = PABCSystem.Format("file of {0}", ElementType);
+		  return result;
 		}
     }
     public sealed class BinaryFile : AbstractBinaryFile
@@ -48,7 +51,9 @@ namespace PABCSystem
         {
         }
         public override string ToString() {
-		  return "file";
+		  string result = "";
+		  result = "file";
+		  return result;
 		}
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Numerics;
 using NEAT_NNData;
 using NNData;
 
@@ -10,7 +11,7 @@ namespace SNNData
     /// <summary>
     /// Two inputs per cell: 64 cells times 2 gives 128.
     /// </summary>
-    public const int InputSize = 8 * 8 * 2;
+    public const int inputsC = 8 * 8 * 2;
     
     /// <summary>
     /// Scaled logistic with range (-1, 1); for example Sigmoid(0) is 0.
@@ -30,7 +31,7 @@ namespace SNNData
       bool white
     )
     {
-      var result = new double[InputSize];
+      var result = new double[inputsC];
       
       for (var y = 0; y <= 7; y++)
         for (var x = 0; x <= 7; x++)

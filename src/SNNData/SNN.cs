@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Numerics;
 using SNNData;
 using NNData;
 
@@ -34,8 +35,8 @@ namespace SNNData
       input_to_l2 = new double[Layer2Size][];
       for (var i = 0; i < Layer2Size; i++)
       {
-        input_to_l2[i] = new double[InputSize];
-        for (var j = 0; j < InputSize; j++)
+        input_to_l2[i] = new double[inputsC];
+        for (var j = 0; j < inputsC; j++)
           input_to_l2[i][j] = rnd.NextDouble() * 2 - 1;
       }
       
@@ -78,7 +79,7 @@ namespace SNNData
       // Cloning the biases starts each neuron at its bias without changing the stored array.
       var res = (double[])l2Consts.Clone();
       for (var i = 0; i < Layer2Size; i++)
-        for (var j = 0; j < InputSize; j++)
+        for (var j = 0; j < inputsC; j++)
           res[i] += input_to_l2[i][j] * t[j];
       
       t = res;
@@ -104,8 +105,8 @@ namespace SNNData
       res.input_to_l2 = new double[Layer2Size][];
       for (var i = 0; i < Layer2Size; i++)
       {
-        res.input_to_l2[i] = new double[InputSize];
-        for (var j = 0; j < InputSize; j++)
+        res.input_to_l2[i] = new double[inputsC];
+        for (var j = 0; j < inputsC; j++)
           res.input_to_l2[i][j] = input_to_l2[i][j] + rnd.NextDouble() * 0.2 - 0.1;
       }
       
@@ -144,8 +145,8 @@ namespace SNNData
       res.input_to_l2 = new double[Layer2Size][];
       for (var i = 0; i < Layer2Size; i++)
       {
-        res.input_to_l2[i] = new double[InputSize];
-        for (var j = 0; j < InputSize; j++)
+        res.input_to_l2[i] = new double[inputsC];
+        for (var j = 0; j < inputsC; j++)
           res.input_to_l2[i][j] = (input_to_l2[i][j] + c2.input_to_l2[i][j]) / 2 + rnd.NextDouble() * 0.2 - 0.1;
       }
       
@@ -184,8 +185,8 @@ namespace SNNData
       input_to_l2 = new double[Layer2Size][];
       for (var i = 0; i < Layer2Size; i++)
       {
-        input_to_l2[i] = new double[InputSize];
-        for (var j = 0; j < InputSize; j++)
+        input_to_l2[i] = new double[inputsC];
+        for (var j = 0; j < inputsC; j++)
           input_to_l2[i][j] = br.ReadDouble();
       }
       
@@ -219,7 +220,7 @@ namespace SNNData
       bw.Write((ushort)1);
       
       for (var i = 0; i < Layer2Size; i++)
-        for (var j = 0; j < InputSize; j++)
+        for (var j = 0; j < inputsC; j++)
           bw.Write(input_to_l2[i][j]);
       
       for (var i = 0; i < Layer3Size; i++)
