@@ -335,7 +335,7 @@ namespace BotData
                     if (b.last_score == s)
                     {
                         top_scorers++;
-                        // Fewer survivors are top_scorers per group when more cores are in use: up to 2,
+                        // Fewer survivors are kept per group when more cores are in use: up to 2,
                         // otherwise 4. Each survivor also adds one mutated copy.
                         if (top_scorers < (CoresUsed>3 ? 3 : 5))
                         {
